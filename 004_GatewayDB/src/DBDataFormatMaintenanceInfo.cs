@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Gateway.DB
+{
+    /// <summary>
+    /// Table format for MAINTENANCE_INFO. Serial number, firmware version and UPDATED are required;
+    /// the temperature and count columns may be NULL.
+    /// </summary>
+    public class DBDataFormatMaintenanceInfo : DBDataFormat
+    {
+        /// <summary>
+        /// カラムの名称について
+        /// </summary>
+        public static readonly string NAME_TABLE = "MAINTENANCE_INFO";
+
+        /// <summary>
+        /// カラムの定義について
+        /// </summary>
+        public static readonly (string, Type, bool)[] TableColumnDef =
+        {
+            ("SERIAL_NUMBER", typeof(string), false),
+            ("MAIN_FIRMWARE_VERSION", typeof(string), false),
+            ("HEAD_MAX_TEMPERATURE", typeof(Int32), true),
+            ("HEAD_MIN_TEMPERATURE", typeof(Int32), true),
+            ("TIMES_LAST_7DAYS", typeof(Int32), true),
+            ("TIMES_LAST_30DAYS", typeof(Int32), true),
+            ("TOTAL_MAINTENANCE_TIMES", typeof(Int32), true),
+            ("UPDATED", typeof(string), false)
+        };
+
+
+        /// <summary>
+        ///  コンストラクタ
+        /// </summary>
+        public DBDataFormatMaintenanceInfo() : base(NAME_TABLE)
+        {
+            /* テーブルカラム情報の定義 */
+            List<DBData> valuesDef = new List<DBData>();
+            // One empty DBData per column, in the order of TableColumnDef.
+            for (int i = 0; i < TableColumnDef.Length; i++)
+            {
+                valuesDef.Add(
+                    new DBData(TableColumnDef[i].Item1, null, TableColumnDef[i].Item2, TableColumnDef[i].Item3)
+                    );
+            }
+            // Registers the column layout with the base.
+            SetColumnDefine(valuesDef.ToArray());
+        }
+        /// <summary>
+        /// Nullが含まれている項目の一覧から、NULLを許容する項目を取得する
+        /// </summary>
+        /// <param name="cmpValue">取得した値</param>
+        /// <returns>True：Nullは許容 False：Nullは非許容</returns>
+        public static bool CheckNullAcceptable(string[] cmpValue)
+        {
+            // cmpValue must line up with the eight columns above.
+            return CheckNullAcceptable(TableColumnDef, cmpValue);
+        }
+        /// <summary>
+        /// SQL文を作成(URL画面から操作するよう作成)
+        /// </summary>
+        /// <param name="values"></param>
+        /// <returns></returns>
+        public static string MakeInsertQuery(string[] values)
+        {
+            // values must follow TableColumnDef order; no key column is set.
+            return MakeInsertQuery(TableColumnDef, NAME_TABLE, values, null, false);
+        }
+    }
+}
