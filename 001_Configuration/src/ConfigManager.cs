@@ -722,6 +722,11 @@ namespace Configuration
         SUCCESS = 0x02,         // 正常
         ERROR = 0x03,         // 異常
         ERMS_STOP = 0x04,         // ステータス情報の取得停止
+
+        // 呼び出し側で使われている別名
+        IS_NONE = DISABLE, STATUS_DISABLE = DISABLE,
+        IS_OK = NON, STATUS_ENABLE = NON,
+        OPERATION_OK = SUCCESS, OPERATION_NG = ERROR,
     }
 
 

@@ -553,11 +553,14 @@ namespace Gateway.DB {
 
             FbConnection.CreateDatabase(_fbStringBuilder.ConnectionString, 4096, true, false);
 
-            // Gatewayファイルのフルコントロールを付与
-            FileSystemAccessRule everyone = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
-            var rule = File.GetAccessControl(dbFilePath);
-            rule.AddAccessRule(everyone);
-            File.SetAccessControl(dbFilePath, rule);
+            // Gatewayファイルのフルコントロールを付与（ACLはWindowsのみ）
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                FileSystemAccessRule everyone = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
+                var rule = File.GetAccessControl(dbFilePath);
+                rule.AddAccessRule(everyone);
+                File.SetAccessControl(dbFilePath, rule);
+            }
 
             result = CreateGatewayTables();
             if (result != SUCCESS)

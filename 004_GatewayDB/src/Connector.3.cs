@@ -245,6 +245,9 @@ namespace Gateway.DB {
                         // CURRENT_TIMESTAMP when it is left out.
                         fbCommand.CommandText = "CREATE TABLE usage_info (serial_number VARCHAR(32), os_name_controller_pc VARCHAR(64), hdd_free_capacity int, first_boot_datetime VARCHAR(32), boot_datatime VARCHAR(32), selected_language VARCHAR(32), last_printed_datetime VARCHAR(32), first_printed_datetime VARCHAR(32), total_energized_time INTEGER, total_tp_image_printing FLOAT, total_print_time VARCHAR(8), total_printed_area_m2 FLOAT, total_printed_white FLOAT, total_printed_varnish FLOAT, total_printed_last_30days FLOAT, total_printed_last_60days FLOAT, boot_count INTEGER, total_cr_passes INTEGER, total_cr_distance INTEGER, total_gantry_distance INTEGER, media_info_update_count INTEGER NOT NULL, updated TIMESTAMP DEFAULT CURRENT_TIMESTAMP NOT NULL, PRIMARY KEY (serial_number), FOREIGN KEY (serial_number) REFERENCES device_specific_data(serial_number));";
                         fbCommand.ExecuteNonQuery();
+                        // InsertOrUpdateForSystem(usage_info) restarts this sequence at the stored media counter.
+                        fbCommand.CommandText = "CREATE SEQUENCE seq_media_set_counter;";
+                        fbCommand.ExecuteNonQuery();
 
                         LogManager.OutputLogI(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "- Create: total_ink_consumption", LogLevel.TRC);
                         // The foreign key points at usage_info(serial_number), not

@@ -345,10 +345,10 @@ namespace Gateway.DB
                                                                 statusInfo.HeadTemperature.Head5,
                                                                 statusInfo.HeadTemperature.Head6,
                                                                 statusInfo.HeadTemperature.Head7,
-                                                                statusInfo.HeadTemperature.Head8 }, ref min, ref max, ref avg);
+                                                                statusInfo.HeadTemperature.Head8 }, out avg, out max, out min);
                 string[] tmpDelayData = new string[] { update.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                                                         serialNumber,
-                                                        min.ToString()
+                                                        avg.ToString()
                                                       };
 
                 if (!DBDataFormatTemperatureHistory.CheckNullAcceptable(tmpDelayData))
@@ -429,8 +429,8 @@ namespace Gateway.DB
                         if (statusInfo.MainStatusInfo[i].StatusDetails != null || statusInfo.MainStatusInfo[i].Actions != null)
                         {
                             string[] tmpMessageData = new string[] { statusInfo.MainStatusInfo[i].StatusCode,
-                                                                     statusInfo.MainStatusInfo[i].StatusDetails == null ? "" : statusInfo.MainStatusInfo[i].StatusDetails.Replace("'","''"),
-                                                                     statusInfo.MainStatusInfo[i].Actions == null ? "" : statusInfo.MainStatusInfo[i].Actions.Replace("'","''"),
+                                                                     statusInfo.MainStatusInfo[i].StatusDetails == null ? "" : statusInfo.MainStatusInfo[i].StatusDetails,
+                                                                     statusInfo.MainStatusInfo[i].Actions == null ? "" : statusInfo.MainStatusInfo[i].Actions,
                                                                      update.ToString("yyyy-MM-dd HH:mm:ss.fff") };
 
                             if (!DBDataFormatStatusMessageInfo.CheckNullAcceptable(tmpMessageData))

@@ -55,7 +55,7 @@ namespace Gateway.DB
 			// Build connection settings
 			_fbStringBuilder = new FbConnectionStringBuilder();
 			_fbStringBuilder.DataSource = "localhost";
-			_fbStringBuilder.Database = dbPathFinal;
+			_fbStringBuilder.Database = dbPathFinal.Replace('\\', Path.DirectorySeparatorChar); // fbclientはパスをそのまま使う
 			_fbStringBuilder.Charset = (FbCharset.Utf8).ToString();
 			_fbStringBuilder.UserID = user;
 			_fbStringBuilder.Password = password;
@@ -392,7 +392,7 @@ namespace Gateway.DB
 			{
 				return ERROR_BEFORE_INIT;
 			}
-			if (condition == null || condition.TableName == GatewayTable.DEFAULT)
+			if (condition == null || condition.TableName == GatewayTable.undefine)
 			{
 				return ERROR_PARAM;
 			}
@@ -626,7 +626,7 @@ namespace Gateway.DB
 			{
 				return ERROR_BEFORE_INIT;
 			}
-			if (table == GatewayTable.DEFAULT)
+			if (table == GatewayTable.undefine)
 			{
 				return ERROR_PARAM;
 			}
@@ -727,7 +727,7 @@ namespace Gateway.DB
 			}
 			foreach (SelectCondition c in condition)
 			{
-				if (c.TableName == GatewayTable.DEFAULT)
+				if (c.TableName == GatewayTable.undefine)
 				{
 					return ERROR_PARAM;
 				}

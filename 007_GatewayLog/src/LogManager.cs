@@ -16,7 +16,13 @@ namespace Gateway.Log
         /// </summary>
         NORMAL = 0, //必ず必要な重要ログ
         DETAIL, //詳細を見たければ
-        MAX //可能なだけ出力
+        MAX, //可能なだけ出力
+
+        // 呼び出し側で使われている別名
+        ERROR = NORMAL, ERR = NORMAL, Error = NORMAL, LEVEL_ERROR = NORMAL, FATAL = NORMAL, Fatal = NORMAL, High = NORMAL, Level1 = NORMAL,
+        WARN = NORMAL, Warn = NORMAL, WARNING = NORMAL, LEVEL_WARN = NORMAL,
+        INFO = DETAIL, LEVEL_INFO = DETAIL, LEVEL_INFORMATION = DETAIL, Level2 = DETAIL,
+        DEBUG = MAX, LEVEL_DEBUG = MAX, DEBG2 = MAX, TRC = MAX, LOG_TRACE = MAX
     }
 
     public enum LogType
@@ -33,7 +39,12 @@ namespace Gateway.Log
         CONSOLE,
         DEBUG_WIN,
         BOTH,
-        FILE
+        FILE,
+
+        // 呼び出し側で使われている別名
+        LOG_FILE = FILE,
+        LOG_TRACE = CONSOLE,
+        ConsoleOut = CONSOLE
     };
 
     /// <summary>
@@ -195,21 +206,21 @@ namespace Gateway.Log
             OutputLog("", message, type, level);
         }
 
-        public static void OutputLogI(String function, String message, LogLevel level)
+        public static void OutputLogI(String function, String message, LogLevel level = LogLevel.DETAIL)
         {
             OutputLog(function, message, LogType.INFO, level);
         }
 
-        public static void OutputLogE(String function, String message, LogLevel level)
+        public static void OutputLogE(String function, String message, LogLevel level = LogLevel.NORMAL)
         {
             OutputLog(function, message, LogType.ERROR, level);
         }
 
-        public static void OutputLogW(String function, String message, LogLevel level)
+        public static void OutputLogW(String function, String message, LogLevel level = LogLevel.NORMAL)
         {
             OutputLog(function, message, LogType.WARNING, level);
         }
-        public static void OutputLogF(String function, String message, LogLevel level)
+        public static void OutputLogF(String function, String message, LogLevel level = LogLevel.NORMAL)
         {
             OutputLog(function, message, LogType.FATAL, level);
         }

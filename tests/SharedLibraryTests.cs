@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Configuration;
+using Gateway.CommonLib;
+using Gateway.Log;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs 15-16: the encrypted config with its backup, the log file and the dump files.
+    /// </summary>
+    public class SharedLibraryTests
+    {
+        [Fact]
+        public void ConfigIsWrittenReadAndRestoredFromBackup()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cfg_" + Guid.NewGuid().ToString("N"));
+            string path = Path.Combine(dir, "DcAgentSCV7000Config.xml");
+            using (var manager = ConfigManager.GetInstance())
+            {
+                Assert.Equal(ConfigManager.SUCCESS, manager.ReadCryptedConfigFile(path, true));
+                Assert.DoesNotContain("<Config", File.ReadAllText(path));
+                manager.AppConfig.JsonHeader.AgentCode = "first";
+                Assert.Equal(ConfigManager.SUCCESS, manager.WriteCryptedConfigFile(path));
+                manager.AppConfig.JsonHeader.AgentCode = "second";
+                manager.AppConfig.Common.CommunicationStatus = FunctionStatus.STATUS_ENABLE;
+                Assert.Equal(ConfigManager.SUCCESS, manager.WriteCryptedConfigFile(path));
+
+                Assert.Equal(ConfigManager.SUCCESS, manager.ReadCryptedConfigFile(path, false));
+                Assert.Equal("second", manager.AppConfig.JsonHeader.AgentCode);
+                Assert.Equal(FunctionStatus.NON, manager.AppConfig.Common.CommunicationStatus);
+
+                File.WriteAllText(path, "broken");
+                Assert.Equal(ConfigManager.SUCCESS, manager.ReadCryptedConfigFile(path, false));
+                Assert.Equal("first", manager.AppConfig.JsonHeader.AgentCode);
+                Assert.NotEqual("broken", File.ReadAllText(path));
+
+                File.Delete(path);
+                File.Delete(Path.Combine(dir, "DcAgentSCV7000Config.xml.bak"));
+                Assert.Equal(ConfigManager.ERROR_READ_CONFIG_FILE, manager.ReadCryptedConfigFile(path, false));
+            }
+        }
+
+        [Fact]
+        public void FileLogWritesTheDaysLogAndKeepsTheNewest()
+        {
+            string target = "logtest_" + Guid.NewGuid().ToString("N");
+            string logDir = Path.Combine(PathInfo.GetDbFileDirectory().Replace('\\', '/'), target, "log");
+            Directory.CreateDirectory(logDir);
+            foreach (var day in new[] { "20200101", "20200102", "20200103" })
+            {
+                File.WriteAllText(Path.Combine(logDir, day + ".log"), "old");
+            }
+            Thread.Sleep(1100);
+
+            LogManager.Init(LogMode.LOG_FILE, LogLevel.LEVEL_INFORMATION, false, "TEST", target);
+            LogManager.OutputLogE("Tests", "an error line", LogLevel.ERROR);
+            LogManager.OutputLogI("Tests", "an information line", LogLevel.INFO);
+            LogManager.OutputLogI("Tests", "a debug line", LogLevel.DEBUG);
+            Assert.Equal(3, LogManager.DeleteOldFiles(1));
+            LogManager.Dispose();
+
+            string today = File.ReadAllText(Path.Combine(logDir, DateTime.Now.ToString("yyyyMMdd") + ".log"));
+            Assert.Contains("TEST, ERROR, ", today);
+            Assert.Contains("\"an error line\"", today);
+            Assert.Contains("\"an information line\"", today);
+            Assert.DoesNotContain("a debug line", today);
+            Assert.Single(Directory.GetFiles(logDir));
+        }
+
+        [Fact]
+        public void DumpWritesJsonFilesAndDeletesOldDays()
+        {
+            string target = "dumptest_" + Guid.NewGuid().ToString("N");
+            string dumpDir = Path.Combine(PathInfo.GetDbFileDirectory().Replace('\\', '/'), target, "dump");
+            Dump.Init(target);
+            Directory.CreateDirectory(Path.Combine(dumpDir, "20200101"));
+            Directory.CreateDirectory(Path.Combine(dumpDir, "20200102"));
+            Thread.Sleep(1100);
+
+            Dump.JsonFile("Event_", "{\"a\":1}");
+            string dayDir = Path.Combine(dumpDir, DateTime.Now.ToString("yyyyMMdd"));
+            string file = Directory.GetFiles(dayDir).Single();
+            Assert.StartsWith("Event_", Path.GetFileName(file));
+            Assert.EndsWith(".json", file);
+            Assert.Equal("{\"a\":1}", File.ReadAllText(file));
+
+            Assert.Equal(2, Dump.DeleteOldDumpFiles(1));
+            Assert.Equal(new[] { dayDir }, Directory.GetDirectories(dumpDir));
+        }
+    }
+}
