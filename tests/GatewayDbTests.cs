@@ -91,14 +91,14 @@ namespace Tests
             DBDataFormat[] messages;
             _connector.Select(GatewayTable.status_message_info, out messages);
             string details = null;
-            Assert.True(messages[0].FindValue("STATUS_DETAILS", out details));
+            Assert.True(messages[0].FindValue("STATUS_DETAILS", ref details));
             Assert.Equal("Printing the job's pages", details);
 
             // temperature_history keeps the average of the valid head readings (30..33).
             DBDataFormat[] temperature;
             _connector.Select(GatewayTable.temperature_history, out temperature);
             int headTemperature = 0;
-            Assert.True(temperature[0].FindValue("HEAD_TEMPERATURE", out headTemperature));
+            Assert.True(temperature[0].FindValue("HEAD_TEMPERATURE", ref headTemperature));
             Assert.Equal(31, headTemperature);
 
             int? max, min;
@@ -136,7 +136,7 @@ namespace Tests
             DBDataFormat[] usage;
             _connector.Select(GatewayTable.usage_info, out usage);
             int counter = 0;
-            Assert.True(usage[0].FindValue("MEDIA_INFO_UPDATE_COUNT", out counter));
+            Assert.True(usage[0].FindValue("MEDIA_INFO_UPDATE_COUNT", ref counter));
             Assert.Equal(7, counter);
             Assert.Equal(Connector.ERROR_PARAM, _connector.InsertOrUpdateForSystem(GatewayTable.usage_info, new Dictionary<string, string> { { "media_info_update_count", "x" } }));
 

@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using PCAgentForSCV7000.Configuration;
+using Configuration;
 using Newtonsoft.Json;
 using Gateway.Log;
 using System.Runtime.InteropServices;

@@ -9,9 +9,9 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using Common;
+using static PCAgentForSCV7000.Common;
 using Configuration;
-using Path = Common.Path;
+using Path = PCAgentForSCV7000.Common.Path;
 
 namespace PCAgentForSCV7000
 {

@@ -1,9 +1,7 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Configuration;
-using EventManager;
 using Gateway.DB;
 using Gateway.Log;
-using InkInfoCalcWrapper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,4 +1,4 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Gateway;
 using Gateway.DB;
 using Gateway.Log;
@@ -127,7 +127,7 @@ namespace PCAgentForSCV7000
                 return ERROR_PARAM;
             }
 
-            if(!data.ContainsKey(GatewayTable.USAGE_INFO_84)) {
+            if(!data.ContainsKey(GatewayTable.usage_info)) {
                 return ERROR_PARAM;
             }
 
@@ -136,14 +136,14 @@ namespace PCAgentForSCV7000
             try {
                 // The row count is checked separately because an empty array passes the key check
                 // above; with no rows, nothing from this table is added.
-                if(data.ContainsKey(GatewayTable.USAGE_INFO_84) && data[GatewayTable.USAGE_INFO_84].Length > 0) {
-                    DBDataFormatUsageInfo usageInfo = (DBDataFormatUsageInfo)data[GatewayTable.USAGE_INFO_84][0];
+                if(data.ContainsKey(GatewayTable.usage_info) && data[GatewayTable.usage_info].Length > 0) {
+                    DBDataFormatUsageInfo usageInfo = (DBDataFormatUsageInfo)data[GatewayTable.usage_info][0];
                     // 語学情報の処理
                     string language = null;
                     // A missing field only marks the result as ERROR_DB_INVALID_DATA and
                     // processing continues, so the other fields can still be sent alongside the
                     // error code.
-                    if(!usageInfo.FindValue(DB_USAGE_LANGUAGE, out language)) {
+                    if(!usageInfo.FindValue(DB_USAGE_LANGUAGE, ref language)) {
                         LogManager.OutputLogE(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "[DBDataFormatUsageInfo] Failed to get language -> " + DB_USAGE_LANGUAGE, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -159,7 +159,7 @@ namespace PCAgentForSCV7000
                     }
                     // 初回起動日時処理
                     string firstBootDateTime = null;
-                    if(!usageInfo.FindValue(DB_USAGE_FIRST_BOOT, out firstBootDateTime)) {
+                    if(!usageInfo.FindValue(DB_USAGE_FIRST_BOOT, ref firstBootDateTime)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get firstBootDateTime -> " + DB_USAGE_FIRST_BOOT, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -169,7 +169,7 @@ namespace PCAgentForSCV7000
                     // -- 使用状況 --
                     // 累計インク通電時間(累計電源ON時間の代用)
                     int totalEnergized = -1;
-                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_ENERGIZED, out totalEnergized)) {
+                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_ENERGIZED, ref totalEnergized)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_ENERGIZED, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                         totalEnergized = -1;
@@ -183,7 +183,7 @@ namespace PCAgentForSCV7000
                     // 累計印刷時間
                     string totalPrintTime = null;
                     int totalPrint = -1;
-                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_TIME, out totalPrintTime)) {
+                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_TIME, ref totalPrintTime)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_PRINT_TIME, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -213,7 +213,7 @@ namespace PCAgentForSCV7000
                     }
                     // 累計印刷面積
                     double totalPrintArea = -1;
-                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_AREA, out totalPrintArea)) {
+                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_AREA, ref totalPrintArea)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_PRINT_AREA, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -225,7 +225,7 @@ namespace PCAgentForSCV7000
                     }
                     // 直近30日間の累計印刷面積
                     double total30 = -1;
-                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_30D, out total30)) {
+                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_30D, ref total30)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_PRINT_30D, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -235,7 +235,7 @@ namespace PCAgentForSCV7000
                     }
                     // 直近60日間の累計印刷面積
                     double total60 = -1;
-                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_60D, out total60)) {
+                    if(!usageInfo.FindValue(COLUMN_NAME_TOTAL_PRINT_60D, ref total60)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_PRINT_60D, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -254,14 +254,14 @@ namespace PCAgentForSCV7000
             // メンテ情報DBから情報取得
             try {
                 // ヘッド温度の処理
-                if(data.ContainsKey(GatewayTable.MAINTENANCE_INFO_84) && data[GatewayTable.MAINTENANCE_INFO_84].Length > 0) {
-                    DBDataFormatMaintenanceInfo maintenanceInfo = (DBDataFormatMaintenanceInfo)data[GatewayTable.MAINTENANCE_INFO_84][0];
+                if(data.ContainsKey(GatewayTable.maintenance_info) && data[GatewayTable.maintenance_info].Length > 0) {
+                    DBDataFormatMaintenanceInfo maintenanceInfo = (DBDataFormatMaintenanceInfo)data[GatewayTable.maintenance_info][0];
                     // ヘッド温度
                     int maxHeadTemp = -1;
                     int minHeadTemp = -1;
                     // Because of short-circuit evaluation the minimum is not read when the maximum
                     // is missing. Both temperatures are sent together or not at all.
-                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEADTEMP_MAX, out maxHeadTemp) || !maintenanceInfo.FindValue(COLUMN_NAME_HEADTEMP_MIN, out minHeadTemp)) {
+                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEADTEMP_MAX, ref maxHeadTemp) || !maintenanceInfo.FindValue(COLUMN_NAME_HEADTEMP_MIN, ref minHeadTemp)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> Head_max/min_temperature", LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -273,7 +273,7 @@ namespace PCAgentForSCV7000
                     }
                     // 直近7日間のヘッドメンテ回数
                     int times7 = -1;
-                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEAD_MAINTENANCE_TIMES_7D, out times7)) {
+                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEAD_MAINTENANCE_TIMES_7D, ref times7)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_HEAD_MAINTENANCE_TIMES_7D, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -282,7 +282,7 @@ namespace PCAgentForSCV7000
                     }
                     // 直近30日間のヘッドメンテ回数
                     int times30 = -1;
-                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEAD_MAINTENANCE_TIMES_30D, out times30)) {
+                    if(!maintenanceInfo.FindValue(COLUMN_NAME_HEAD_MAINTENANCE_TIMES_30D, ref times30)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_HEAD_MAINTENANCE_TIMES_30D, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }
@@ -291,7 +291,7 @@ namespace PCAgentForSCV7000
                     }
                     // 累計ヘッドメンテ回数
                     int totalTimes = -1;
-                    if(!maintenanceInfo.FindValue(COLUMN_NAME_TOTAL_HEAD_MAINTENANCE_TIME, out totalTimes)) {
+                    if(!maintenanceInfo.FindValue(COLUMN_NAME_TOTAL_HEAD_MAINTENANCE_TIME, ref totalTimes)) {
                         LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get -> " + COLUMN_NAME_TOTAL_HEAD_MAINTENANCE_TIME, LogLevel.Fatal);
                         result = ERROR_DB_INVALID_DATA;
                     }

@@ -1,4 +1,4 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Gateway;
 using Gateway.DB;
 using Gateway.Log;
@@ -67,16 +67,16 @@ namespace PCAgentForSCV7000
             try {
                 DBDataFormat[] dataArray = null;
 
-                if(!data.ContainsKey(GatewayTable.PRINTER_MAINTENANCE_INFO_84)) {
+                if(!data.ContainsKey(GatewayTable.head_cleaning_info)) {
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                dataArray = (DBDataFormat[])data[GatewayTable.PRINTER_MAINTENANCE_INFO_84];
+                dataArray = (DBDataFormat[])data[GatewayTable.head_cleaning_info];
 
                 // Rows are walked from last to first, so the messages come out in the reverse of
                 // the table order.
                 for(int lp = dataArray.Length - 1; lp >= 0; lp--) {
                     string datetime = null;
-                    if(!dataArray[lp].FindValue(COLUMN_NAME_DATETIME, out datetime)) {
+                    if(!dataArray[lp].FindValue(COLUMN_NAME_DATETIME, ref datetime)) {
                         LogManager.OutputLogE(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get value -> " + COLUMN_NAME_DATETIME, LogLevel.Fatal);
                         // One unreadable row fails the whole batch and nothing is sent.
                         return ERROR_DB_INVALID_DATA;

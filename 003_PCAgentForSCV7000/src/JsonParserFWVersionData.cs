@@ -1,4 +1,4 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Configuration;
 using Gateway.DB;
 using Gateway.Log;
@@ -84,12 +84,12 @@ namespace PCAgentForSCV7000
                 return ERROR_PARAM;
             }
 
-            if(!data.ContainsKey(GatewayTable.FW_UPDATE_INFO_84)) {
+            if(!data.ContainsKey(GatewayTable.firmware_update_info)) {
                 return ERROR_PARAM;
             }
 
             try {
-                object[] targetData = data[GatewayTable.FW_UPDATE_INFO_84];
+                object[] targetData = data[GatewayTable.firmware_update_info];
                 if(targetData.Length == 0) {
                     // No history rows is a success with contents[0] left null.
                     return SUCCESS;
@@ -157,16 +157,16 @@ namespace PCAgentForSCV7000
 
             foreach(DBDataFormatFWUpdateInfo verInfo in fwVersion) {
                 string componentName = null;
-                if(!verInfo.FindValue(DB_FW_COMPONENT, out componentName)) {
+                if(!verInfo.FindValue(DB_FW_COMPONENT, ref componentName)) {
                     LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get componentName -> " + DB_FW_COMPONENT, LogLevel.Fatal);
                     return false;
                 }
-                if(!verInfo.FindValue(DB_FW_UPDATE, out buffDatetime)) {
+                if(!verInfo.FindValue(DB_FW_UPDATE, ref buffDatetime)) {
                     LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get firmwareUpdateDatetime -> " + DB_FW_UPDATE, LogLevel.Fatal);
                     return false;
                 }
                 string updatedVersion = null;
-                if(!verInfo.FindValue(DB_FW_VERSION, out updatedVersion)) {
+                if(!verInfo.FindValue(DB_FW_VERSION, ref updatedVersion)) {
                     LogManager.OutputLogF(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Failed to get updatedVersion -> " + DB_FW_VERSION, LogLevel.Fatal);
                     return false;
                 }

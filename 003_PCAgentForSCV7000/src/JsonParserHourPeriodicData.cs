@@ -3,7 +3,7 @@ using Gateway.DB;
 using Gateway.Log;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using Common;
+using static PCAgentForSCV7000.Common;
 using System.Reflection;
 
 namespace PCAgentForSCV7000
@@ -93,18 +93,18 @@ namespace PCAgentForSCV7000
                 DBDataFormatUsageInfo dbDataFormatHourlyData = null;
 
                 // 定期データ
-                if (!data.ContainsKey(GatewayTable.UsageInformation))
+                if (!data.ContainsKey(GatewayTable.usage_info))
                 {
                     // A missing usage table ends the whole call here, so the temperature section
                     // is skipped as well.
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                if (data[GatewayTable.UsageInformation].Length == 0)
+                if (data[GatewayTable.usage_info].Length == 0)
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
                 // 1時間ごとの定期情報はレコード数が1のため、先頭を取得
-                dbDataFormatHourlyData = (DBDataFormatUsageInfo)data[GatewayTable.UsageInformation][0];
+                dbDataFormatHourlyData = (DBDataFormatUsageInfo)data[GatewayTable.usage_info][0];
 
                 // If the lookup fails, -1 is never sent because the entry is not built.
                 int crPass = -1;
@@ -161,18 +161,18 @@ namespace PCAgentForSCV7000
                 DBDataFormatTemperatureHistory dbDataFormatTemperatureHistory = null;
 
                 // 温度
-                if (!data.ContainsKey(GatewayTable.TemperatureHistory))
+                if (!data.ContainsKey(GatewayTable.temperature_history))
                 {
                     // Returning here discards ret, so an earlier ERROR_DB_INVALID_DATA becomes
                     // ERROR_NO_TARGET_OBJECT.
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                if (data[GatewayTable.TemperatureHistory].Length == 0)
+                if (data[GatewayTable.temperature_history].Length == 0)
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
                 // 温度はレコード数が1のため、先頭を取得
-                dbDataFormatTemperatureHistory = (DBDataFormatTemperatureHistory)data[GatewayTable.TemperatureHistory][0];
+                dbDataFormatTemperatureHistory = (DBDataFormatTemperatureHistory)data[GatewayTable.temperature_history][0];
                 int headTemperature = -1;
                 if (!dbDataFormatTemperatureHistory.FindValue<int>(COLUMN_NAME_HEAD_TEMP, ref headTemperature))
                 {

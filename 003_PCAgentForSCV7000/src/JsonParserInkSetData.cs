@@ -1,4 +1,4 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Gateway.DB;
 using Gateway.Log;
 using Newtonsoft.Json.Linq;
@@ -64,14 +64,14 @@ namespace PCAgentForSCV7000
 
             // Both the ink information table and the ink set master are required to pair each ink
             // with its usage.
-            if ((!data.ContainsKey(GatewayTable.InkInformation) || !data.ContainsKey(GatewayTable.InkSetMaster)))
+            if ((!data.ContainsKey(GatewayTable.total_ink_consumption) || !data.ContainsKey(GatewayTable.ink_color)))
             {
                 return ERROR_PARAM;
             }
             try
             {
-                object[] DBDataFormatInkInformationArray = data[GatewayTable.InkInformation];
-                object[] DBDataFormatInkSetMaster = data[GatewayTable.InkSetMaster];
+                object[] DBDataFormatInkInformationArray = data[GatewayTable.total_ink_consumption];
+                object[] DBDataFormatInkSetMaster = data[GatewayTable.ink_color];
                 Dictionary<string, Tuple<int, double>> inkSetInfo = null;
                 // The output dictionary is read straight away, so GetInkSet must always assign it,
                 // because a null would end up in the fatal catch.
@@ -127,8 +127,44 @@ namespace PCAgentForSCV7000
         /// <returns>Ink ID</returns>
         int CovertInkNameToID(string inkName)
         {
-            // This helper is not called within this class.
             return InkInfoDefinition.GetInkId(inkName);
+        }
+
+        /// <summary>
+        /// インクセット情報取得
+        /// </summary>
+        /// <param name="inkInformation">インク情報(total_ink_consumption)</param>
+        /// <param name="inkSetMaster">インクセットマスタ(ink_color)</param>
+        /// <param name="inkSetInfo">インク名ごとの(インク位置, インク使用量)</param>
+        void GetInkSet(object[] inkInformation, object[] inkSetMaster, out Dictionary<string, Tuple<int, double>> inkSetInfo)
+        {
+            inkSetInfo = new Dictionary<string, Tuple<int, double>>();
+            foreach (DBDataFormat master in inkSetMaster)
+            {
+                int inkId = -1;
+                string inkName = null;
+                if (!master.FindValue(DB_INK_ID, ref inkId) || !master.FindValue(DB_INK_COLOR, ref inkName))
+                {
+                    continue;
+                }
+
+                // Agent側で定義の無いインクは対象外
+                int agentInkId = CovertInkNameToID(inkName);
+                if (agentInkId < 0)
+                {
+                    continue;
+                }
+
+                foreach (DBDataFormat info in inkInformation)
+                {
+                    int infoInkId = -1;
+                    double consumption = 0;
+                    if (info.FindValue(DB_INK_ID, ref infoInkId) && infoInkId == inkId && info.FindValue(DB_INK_CONSUMPTION, ref consumption))
+                    {
+                        inkSetInfo.Add(inkName, Tuple.Create(InkInfoDefinition.InkInfoDataSet[agentInkId].Position, consumption));
+                    }
+                }
+            }
         }
     }
 }

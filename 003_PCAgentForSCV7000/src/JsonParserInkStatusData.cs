@@ -3,7 +3,7 @@ using Gateway.DB;
 using Gateway.Log;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using Common;
+using static PCAgentForSCV7000.Common;
 using System.Reflection;
 using Configuration;
 using System.Globalization;
@@ -132,13 +132,13 @@ namespace PCAgentForSCV7000
             {
                 return ERROR_PARAM;
             }
-            if (!(data.ContainsKey(GatewayTable.StatusInformation)))
+            if (!(data.ContainsKey(GatewayTable.status_info)))
             {
                 return ERROR_PARAM;
             }
             // numOfInk is the number of ink rows, and it sets the slot positions 0 to numOfInk-1
             // reported below.
-            int numOfInk = data[GatewayTable.InkInformation].Length;
+            int numOfInk = data[GatewayTable.total_ink_consumption].Length;
             if (numOfInk == 0)
             {
                 return ERROR_PARAM;
@@ -151,7 +151,7 @@ namespace PCAgentForSCV7000
             {
                 // The rows are expected in newest-first order, and only the rows sharing the
                 // newest timestamp are used.
-                object[] statusData = data[GatewayTable.StatusInformation];
+                object[] statusData = data[GatewayTable.status_info];
                 GetValidInkStatusList(statusData, out statusInkegerList, out lastUpdatedTime);
 
                 // 汎用インク低下通知を副用インク低下、主用インク低下に変換

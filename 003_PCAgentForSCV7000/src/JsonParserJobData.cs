@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 
 using Configuration;
-using Common;
+using static PCAgentForSCV7000.Common;
 
 using Newtonsoft.Json.Linq;
 using Wrapper;
@@ -223,12 +223,12 @@ namespace PCAgentForSCV7000
                 return false;
             }
 
-            if (!data.ContainsKey(GatewayTable.JOB_INFO) || !data.ContainsKey(GatewayTable.JOB_GROUP_INFO) || !data.ContainsKey(GatewayTable.JOB_INK_USAGE))
+            if (!data.ContainsKey(GatewayTable.job_info) || !data.ContainsKey(GatewayTable.job_total_ink_usage) || !data.ContainsKey(GatewayTable.job_ink_usage))
             {
                 return false;
             }
 
-            if (data[GatewayTable.JOB_INFO].Length == 0 || data[GatewayTable.JOB_GROUP_INFO].Length == 0 || data[GatewayTable.JOB_INK_USAGE].Length == 0)
+            if (data[GatewayTable.job_info].Length == 0 || data[GatewayTable.job_total_ink_usage].Length == 0 || data[GatewayTable.job_ink_usage].Length == 0)
             {
                 return false;
             }
@@ -237,7 +237,7 @@ namespace PCAgentForSCV7000
             {
                 // Only the first JOB_INFO row's finish time is checked; the other rows are not
                 // looked at here.
-                DBDataFormatJobInfo jobInfo = (DBDataFormatJobInfo)data[GatewayTable.JOB_INFO][0];
+                DBDataFormatJobInfo jobInfo = (DBDataFormatJobInfo)data[GatewayTable.job_info][0];
 
                 string timeStr = null;
                 if (!jobInfo.FindValue<string>(DB_JOB_FINISH, ref timeStr))
@@ -291,15 +291,15 @@ namespace PCAgentForSCV7000
             }
 
             //check JOB_INFO, JOB_INK_USAGE
-            if (!data.ContainsKey(GatewayTable.JOB_INFO) || !data.ContainsKey(GatewayTable.JOB_INK_USAGE) || !data.ContainsKey(GatewayTable.JOB_GROUP_INFO)
-                || !data.ContainsKey(GatewayTable.TEMPERATURE_HISTORY) || !data.ContainsKey(GatewayTable.PRINT_MODE_HISTORY))
+            if (!data.ContainsKey(GatewayTable.job_info) || !data.ContainsKey(GatewayTable.job_ink_usage) || !data.ContainsKey(GatewayTable.job_total_ink_usage)
+                || !data.ContainsKey(GatewayTable.temperature_history) || !data.ContainsKey(GatewayTable.job_group))
             {
                 return ERROR_PARAM;
             }
 
-            // PRINT_MODE_HISTORY may be empty; only its presence is required.
-            if (data[GatewayTable.JOB_INFO].Length == 0 || data[GatewayTable.JOB_INK_USAGE].Length == 0 || data[GatewayTable.JOB_GROUP_INFO].Length == 0
-                || data[GatewayTable.TEMPERATURE_HISTORY].Length == 0)
+            // job_group may be empty (single jobs have no group rows); only its presence is required.
+            if (data[GatewayTable.job_info].Length == 0 || data[GatewayTable.job_ink_usage].Length == 0 || data[GatewayTable.job_total_ink_usage].Length == 0
+                || data[GatewayTable.temperature_history].Length == 0)
             {
                 return ERROR_PARAM;
             }
@@ -319,11 +319,11 @@ namespace PCAgentForSCV7000
 
             try
             {
-                object[] jobObj = data[GatewayTable.JOB_INFO];
-                object[] jobInkObj = data[GatewayTable.JOB_INK_USAGE];
-                DBDataFormatTemperatureHistory tempObj = (DBDataFormatTemperatureHistory)data[GatewayTable.TEMPERATURE_HISTORY][0];
-                object[] printModeObj = data[GatewayTable.PRINT_MODE_HISTORY];
-                object[] inkTotalObj = data[GatewayTable.TOTAL_FLUSHING_INK_HISTORY];
+                object[] jobObj = data[GatewayTable.job_info];
+                object[] jobInkObj = data[GatewayTable.job_ink_usage];
+                DBDataFormatTemperatureHistory tempObj = (DBDataFormatTemperatureHistory)data[GatewayTable.temperature_history][0];
+                object[] printModeObj = data[GatewayTable.job_group];
+                object[] inkTotalObj = data[GatewayTable.total_flushing_consumption];
 
                 ExtractedJobGroup eracted = new ExtractedJobGroup();
                 // Rows are walked from the last array element toward the first; the group logic in

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using Common;
+using static PCAgentForSCV7000.Common;
 using Configuration;
 using Gateway.DB;
 using Gateway.Log;
@@ -117,28 +117,28 @@ namespace PCAgentForSCV7000
                 // パーツ情報DBから抽出したデータから形式を取り出す
                 Dictionary<string, List<PartsData>> partsDictionary;
 
-                if (!data.ContainsKey(GatewayTable.SparePartsInfo))
+                if (!data.ContainsKey(GatewayTable.spare_parts_info))
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                if (data[GatewayTable.SparePartsInfo].Length < 0)
+                if (data[GatewayTable.spare_parts_info].Length < 0)
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                dataParts = data[GatewayTable.SparePartsInfo];
+                dataParts = data[GatewayTable.spare_parts_info];
 
                 _passCounter = 0;
-                if (!data.ContainsKey(GatewayTable.UsageInfo))
+                if (!data.ContainsKey(GatewayTable.usage_info))
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                if (data[GatewayTable.UsageInfo].Length < 0)
+                if (data[GatewayTable.usage_info].Length < 0)
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
                 // Only the first usage row is read. Its CR pass total goes into every
                 // cleaning-start message of this run.
-                DBDataFormatUsageInfo dataUsage = (DBDataFormatUsageInfo)data[GatewayTable.UsageInfo][0];
+                DBDataFormatUsageInfo dataUsage = (DBDataFormatUsageInfo)data[GatewayTable.usage_info][0];
                 int totalCRPasses = -1;
                 if (!dataUsage.FindValue(COLUMN_NAME_CRPASS, ref totalCRPasses))
                 {

@@ -1,4 +1,4 @@
-using Common;
+using static PCAgentForSCV7000.Common;
 using Gateway.DB;
 using Gateway.Log;
 using Newtonsoft.Json.Linq;
@@ -266,18 +266,18 @@ namespace PCAgentForSCV7000
             try
             {
                 object[] dbInfo;
-                if (!data.ContainsKey(GatewayTable.SparePartsInfo))
+                if (!data.ContainsKey(GatewayTable.spare_parts_info))
                 {
                     return JsonDataParser.ERROR_NO_TARGET_OBJECT;
                 }
 
-                if (data[GatewayTable.SparePartsInfo].Length < 0)
+                if (data[GatewayTable.spare_parts_info].Length < 0)
                 {
                     return JsonDataParser.ERROR_NO_TARGET_OBJECT;
                 }
                 else
                 {
-                    dbInfo = data[GatewayTable.SparePartsInfo];
+                    dbInfo = data[GatewayTable.spare_parts_info];
                 }
 
                 // This must run before the Get methods, which only read and sort _partsDictionary.

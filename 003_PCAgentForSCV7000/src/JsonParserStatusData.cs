@@ -109,7 +109,7 @@ namespace PCAgentForSCV7000
         public override bool CheckUpdate(Dictionary<GatewayTable, object[]> data, Dictionary<string, string> extraParam)
         {
             // Without a status table nothing can be built, so this reports "no update".
-            if (data == null || data.ContainsKey(GatewayTable.TableStatus) == false)
+            if (data == null || data.ContainsKey(GatewayTable.status_info) == false)
             {
                 return false;
             }
@@ -126,7 +126,7 @@ namespace PCAgentForSCV7000
             //////////////////////////////////////////
 
             // ステータスを取得してきているかの確認
-            if (data[GatewayTable.TableStatus].Length == 0)
+            if (data[GatewayTable.status_info].Length == 0)
             {
                 // データが取得できていなくても、独自収集モードのときは停止状態を作って返す.
                 return true;
@@ -136,7 +136,7 @@ namespace PCAgentForSCV7000
             {
                 // Pccom(SC-V7000)対応で修正入れ.
                 // ModeSwitchingProcとアクセスするDBが被ってしまうが、DCAgentの動作を考えると問題ない.
-                DBDataFormatStatusInfo status = data[GatewayTable.TableStatus][0] as DBDataFormatStatusInfo;
+                DBDataFormatStatusInfo status = data[GatewayTable.status_info][0] as DBDataFormatStatusInfo;
                 string occurredTime = null;
                 if (status.FindValue(DB_OCCURRED_DATETIME, ref occurredTime) == false)
                 {
@@ -190,7 +190,7 @@ namespace PCAgentForSCV7000
             {
                 return ERROR_PARAM;
             }
-            if (!data.ContainsKey(GatewayTable.TableStatus))
+            if (!data.ContainsKey(GatewayTable.status_info))
             {
                 return ERROR_PARAM;
             }
@@ -229,7 +229,7 @@ namespace PCAgentForSCV7000
             if (!called)    // 独自収集or判定
             {
                 // ステータスデータの確認
-                if (data[GatewayTable.TableStatus].Length == 0)
+                if (data[GatewayTable.status_info].Length == 0)
                 {
                     return ERROR_PARAM;
                 }
@@ -284,7 +284,7 @@ namespace PCAgentForSCV7000
 
             try
             {
-                object[] data1 = data[GatewayTable.TableStatus];
+                object[] data1 = data[GatewayTable.status_info];
                 List<Dictionary<int, DateTime>> statusDataList = null;
 
                 // AnalyzeStatus always adds at least one group, even an empty one, so this early
@@ -299,7 +299,7 @@ namespace PCAgentForSCV7000
                 // groups. GetStatusList returns null for indexes past the last group, and
                 // MergeStatusHistory then leaves the merge time at DateTime(0), so that pass is
                 // skipped.
-                while (data[GatewayTable.TableStatus].Length > index)
+                while (data[GatewayTable.status_info].Length > index)
                 {
                     // Index 0 takes the last group AnalyzeStatus built, so groups are processed
                     // from the end of the row order backwards.

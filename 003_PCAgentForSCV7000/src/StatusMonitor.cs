@@ -7,7 +7,6 @@ using System.Reflection;
 
 using Configuration;
 using System.Windows.Input;
-using AWSIoTLib;
 
 namespace PCAgentForSCV7000
 {
@@ -60,46 +59,46 @@ namespace PCAgentForSCV7000
         private Dictionary<DataType, Dictionary<GatewayTable, DateTime?>> _sendDataTableMap = new Dictionary<DataType, Dictionary<GatewayTable, DateTime?>> {
             { 
                 DataType.NON_PERIODIC, new Dictionary<GatewayTable, DateTime?> {
-                    { GatewayTable.EV_STATUS,               new DateTime(0) },
-                    { GatewayTable.EV_CLEANING_HISTORY,     new DateTime(0) },
-                    { GatewayTable.EV_JOB_HISTORY,          new DateTime(0) },
-                    { GatewayTable.EV_ERROR_HISTORY,        new DateTime(0) },
-                    { GatewayTable.EV_INK_END_HISTORY,      new DateTime(0) },
-                    { GatewayTable.EV_ASSETS_MAINTENANCE,   null },
-                    { GatewayTable.MA_PARTS,                null },
-                    { GatewayTable.EV_UNIT,                 null },
-                    { GatewayTable.EV_INK,                  null },
-                    { GatewayTable.EV_PARTS_EXCHANGE_HISTORY, null },
-                    { GatewayTable.EV_INK_CARTRIDGE,        null }
+                    { GatewayTable.status_info,                 new DateTime(0) },
+                    { GatewayTable.head_cleaning_info,          new DateTime(0) },
+                    { GatewayTable.job_info,                    new DateTime(0) },
+                    { GatewayTable.job_total_ink_usage,         new DateTime(0) },
+                    { GatewayTable.job_ink_usage,               new DateTime(0) },
+                    { GatewayTable.usage_info,                  null },
+                    { GatewayTable.total_flushing_consumption,  null },
+                    { GatewayTable.job_group,                   null },
+                    { GatewayTable.temperature_history,         null },
+                    { GatewayTable.spare_parts_info,            null },
+                    { GatewayTable.total_ink_consumption,       null }
                 } 
             },
             { 
                 DataType.PERIODIC_HOUR, new Dictionary<GatewayTable, DateTime?> {
-                    { GatewayTable.EV_INK_CARTRIDGE,        null },
-                    { GatewayTable.EV_INK,                  null }
+                    { GatewayTable.total_ink_consumption,       null },
+                    { GatewayTable.temperature_history,         null }
                 } 
             },
             { 
                 DataType.PERIODIC_DAY, new Dictionary<GatewayTable, DateTime?> {
-                    { GatewayTable.EV_INK_CARTRIDGE,        null },
-                    { GatewayTable.EV_FIRMWARE_HISTORY,     null },
-                    { GatewayTable.EV_PF_OPERATION_HISTORY, new DateTime(0) },
-                    { GatewayTable.EV_ASSETS_MAINTENANCE,   null },
-                    { GatewayTable.EV_MAIN_ASSEMBLY,        null },
-                    { GatewayTable.EV_STATUS,               new DateTime(0) },
-                    { GatewayTable.EV_PARTS_EXCHANGE_HISTORY, null }
+                    { GatewayTable.total_ink_consumption,       null },
+                    { GatewayTable.maintenance_info,            null },
+                    { GatewayTable.firmware_update_info,        new DateTime(0) },
+                    { GatewayTable.usage_info,                  null },
+                    { GatewayTable.ink_color,                   null },
+                    { GatewayTable.status_info,                 new DateTime(0) },
+                    { GatewayTable.spare_parts_info,            null }
                 } 
             },
             { 
                 DataType.REAL_TIME, new Dictionary<GatewayTable, DateTime?> {
-                    { GatewayTable.EV_STATUS,               new DateTime(0) },
-                    { GatewayTable.EV_INK,                  null },
-                    { GatewayTable.EV_INK_CARTRIDGE,        null },
-                    { GatewayTable.EV_FIRMWARE_HISTORY,     null },
-                    { GatewayTable.EV_PF_OPERATION_HISTORY, new DateTime(0) },
-                    { GatewayTable.EV_ASSETS_MAINTENANCE,   null },
-                    { GatewayTable.EV_MAIN_ASSEMBLY,        null },
-                    { GatewayTable.EV_PARTS_EXCHANGE_HISTORY, null }
+                    { GatewayTable.status_info,                 new DateTime(0) },
+                    { GatewayTable.temperature_history,         null },
+                    { GatewayTable.total_ink_consumption,       null },
+                    { GatewayTable.maintenance_info,            null },
+                    { GatewayTable.firmware_update_info,        new DateTime(0) },
+                    { GatewayTable.usage_info,                  null },
+                    { GatewayTable.ink_color,                   null },
+                    { GatewayTable.spare_parts_info,            null }
                 } 
             },
         };
@@ -195,7 +194,7 @@ namespace PCAgentForSCV7000
             List<SelectCondition> condition =  MakeDBReadCondition(collectType);
 
             // When this fails, data may still be null and ERROR_GATEWAY_INVALID is returned.
-            int ret = _gatewayDbConnecter.SelectAll(condition.ToArray(), ref data);
+            int ret = _gatewayDbConnecter.SelectAll(condition.ToArray(), out data);
             if (ret != Connector.SUCCESS)
             {
                 LogManager.OutputLogE(
@@ -219,17 +218,17 @@ namespace PCAgentForSCV7000
             }
                        
 
-            // MA_SYSTEM is always the first condition, so its key is expected here. An empty array
+            // device_specific_data is always the first condition, so its key is expected here. An empty array
             // means no asset row exists yet, which counts as nothing to send and skips the
             // registration and offline checks.
-            if (data[GatewayTable.MA_SYSTEM].Length == 0)
+            if (data[GatewayTable.device_specific_data].Length == 0)
             {
                 return SUCCESS_NO_UPDATE;
             }
 
             // お客様登録
-            DBDataFormatDeviceSpecific assets = (DBDataFormatDeviceSpecific)data[GatewayTable.MA_SYSTEM][0];
-            // Only the first MA_SYSTEM row is checked for registration.
+            DBDataFormatDeviceSpecific assets = (DBDataFormatDeviceSpecific)data[GatewayTable.device_specific_data][0];
+            // Only the first device_specific_data row is checked for registration.
             if (!CheckPrinterIsRegistered(assets))
             {
                 return ERROR_GATEWAY_NO_PRINTER;
@@ -305,14 +304,14 @@ namespace PCAgentForSCV7000
                 lastStatusSend = configMgr.AppConfig.JsonDataHistory.LastStatusSend;
             }
 
-            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.EV_STATUS] = lastStatusSend;
-            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.EV_CLEANING_HISTORY] = lastCleaningSend;
-            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.EV_JOB_HISTORY] = lastJobSend;
-            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.EV_INK_END_HISTORY] = lastJobSend;
-            this._sendDataTableMap[DataType.PERIODIC_DAY][GatewayTable.EV_PF_OPERATION_HISTORY] = lastFirmwareSend;
-            this._sendDataTableMap[DataType.PERIODIC_DAY][GatewayTable.EV_STATUS] = lastInkStatusSend;
+            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.status_info] = lastStatusSend;
+            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.head_cleaning_info] = lastCleaningSend;
+            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.job_info] = lastJobSend;
+            this._sendDataTableMap[DataType.NON_PERIODIC][GatewayTable.job_ink_usage] = lastJobSend;
+            this._sendDataTableMap[DataType.PERIODIC_DAY][GatewayTable.firmware_update_info] = lastFirmwareSend;
+            this._sendDataTableMap[DataType.PERIODIC_DAY][GatewayTable.status_info] = lastInkStatusSend;
             
-            this._sendDataTableMap[DataType.REAL_TIME][GatewayTable.EV_PF_OPERATION_HISTORY] = lastFirmwareSend;
+            this._sendDataTableMap[DataType.REAL_TIME][GatewayTable.firmware_update_info] = lastFirmwareSend;
 
             // REAL_TIME status uses the earlier of the two send times, so records newer than
             // either cutoff are read. Example: status sent at 10:00 and ink status at 09:00 give a
@@ -322,7 +321,7 @@ namespace PCAgentForSCV7000
             {
                 lastStatusUpdate = lastStatusSend;
             }
-            this._sendDataTableMap[DataType.REAL_TIME][GatewayTable.EV_STATUS] = lastStatusUpdate;
+            this._sendDataTableMap[DataType.REAL_TIME][GatewayTable.status_info] = lastStatusUpdate;
         }
 
         /// <summary>
@@ -399,17 +398,17 @@ namespace PCAgentForSCV7000
                 }
             }
 
-            // MA_SYSTEM is always read first with no row limit and no filter; GetUpdatedDB relies
+            // device_specific_data is always read first with no row limit and no filter; GetUpdatedDB relies
             // on its presence.
             var condition = new List<SelectCondition> { 
-                new SelectCondition(GatewayTable.MA_SYSTEM, 0, null) 
+                new SelectCondition(GatewayTable.device_specific_data, 0, null) 
             };
 
             foreach (KeyValuePair<GatewayTable, DateTime?> tablePair in tableMap)
             {
                 switch (tablePair.Key)
                 {
-                    case GatewayTable.EV_PF_OPERATION_HISTORY:
+                    case GatewayTable.firmware_update_info:
                         
                         // The configured limit always replaces this starting value.
                         int maxReadHistory = 1;
@@ -422,7 +421,7 @@ namespace PCAgentForSCV7000
                         condition.Add(new SelectCondition(tablePair.Key, maxReadHistory, ""));
                         break;
 
-                    case GatewayTable.EV_INK:
+                    case GatewayTable.temperature_history:
                         // Only the newest row is wanted, regardless of the cutoff.
                         condition.Add(new SelectCondition(tablePair.Key, 1, "")); // 常に１件のみ処理
                         break;

@@ -280,7 +280,7 @@ namespace Gateway.DB {
                         return SUCCESS;
                     }
 
-                    if (!data[0].FindValue("SERIAL_NUMBER", out serialNumber)) throw new Exception();
+                    if (!data[0].FindValue("SERIAL_NUMBER", ref serialNumber)) throw new Exception();
                 }
                 catch (Exception)
                 {
@@ -391,11 +391,11 @@ namespace Gateway.DB {
                     return ERROR_NO_DATA;
                 }
 
-                string maxHeadTempString;
-                string minHeadTempString;
+                string maxHeadTempString = null;
+                string minHeadTempString = null;
 
-                if (!data[0].FindValue("HEAD_MAX_TEMPERATURE", out maxHeadTempString)) throw new Exception();
-                if (!data[0].FindValue("HEAD_MIN_TEMPERATURE", out minHeadTempString)) throw new Exception();
+                if (!data[0].FindValue("HEAD_MAX_TEMPERATURE", ref maxHeadTempString)) throw new Exception();
+                if (!data[0].FindValue("HEAD_MIN_TEMPERATURE", ref minHeadTempString)) throw new Exception();
 
                 if (String.IsNullOrEmpty(maxHeadTempString) || String.IsNullOrEmpty(minHeadTempString))
                 {

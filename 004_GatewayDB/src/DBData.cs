@@ -25,7 +25,7 @@ namespace Gateway.DB
         /// Returns the first column whose name matches key ignoring case. Values must already be
         /// set by SetColumnDefine, or the loop dereferences null.
         /// </summary>
-        public bool FindValue<T>(string key, out T value)
+        public bool FindValue<T>(string key, ref T value)
         {
             value = default(T);
             for (int i = 0; i < Values.Length; i++)

@@ -28,9 +28,10 @@ namespace Wrapper
         private const int POLL_INTERVAL = 500;
 
         private bool _logout;
-        private DataCallback _data;
-        private AbortCallback _abort;
-        private LogCallback _log;
+        // Kept as Delegate: Mono hands back the caller's own delegate for a pointer made from one.
+        private Delegate _data;
+        private Delegate _abort;
+        private Delegate _log;
 
         public void SetLogout(bool logout)
         {
@@ -39,9 +40,9 @@ namespace Wrapper
 
         public void SetCallback(IntPtr dataCallback, IntPtr abortCallback, IntPtr logCallback)
         {
-            _data = Marshal.GetDelegateForFunctionPointer<DataCallback>(dataCallback);
-            _abort = Marshal.GetDelegateForFunctionPointer<AbortCallback>(abortCallback);
-            _log = Marshal.GetDelegateForFunctionPointer<LogCallback>(logCallback);
+            _data = Marshal.GetDelegateForFunctionPointer(dataCallback, typeof(DataCallback));
+            _abort = Marshal.GetDelegateForFunctionPointer(abortCallback, typeof(AbortCallback));
+            _log = Marshal.GetDelegateForFunctionPointer(logCallback, typeof(LogCallback));
         }
 
         public bool HasCallbackPtr()
@@ -65,9 +66,9 @@ namespace Wrapper
                 using (var writer = new StreamWriter(stream) { AutoFlush = true })
                 {
                     writer.WriteLine("SUBSCRIBE " + agentId + " " + printerSerial);
-                    _log(SUBSCRIBE_CALLBACK);
+                    _log.DynamicInvoke(SUBSCRIBE_CALLBACK);
                     client.ReceiveTimeout = POLL_INTERVAL;
-                    while (!_abort())
+                    while (!(bool)_abort.DynamicInvoke())
                     {
                         string line;
                         try
@@ -80,12 +81,12 @@ namespace Wrapper
                         }
                         if (line == null)
                         {
-                            _log(DISCONNECTED_CALLBACK);
+                            _log.DynamicInvoke(DISCONNECTED_CALLBACK);
                             return PUBSUB_ERROR_DISCONNECTED;
                         }
                         if (line == "REQUEST")
                         {
-                            writer.WriteLine("DONE " + _data());
+                            writer.WriteLine("DONE " + _data.DynamicInvoke());
                         }
                     }
                 }
