@@ -166,14 +166,28 @@ namespace NormeTo
 
     private void button_TermsOfService_Click(object sender, EventArgs e)
     {
-      Process.Start(@"https://license.example/terms");
+      try
+      {
+        Process.Start(@"https://license.example/terms");
+      }
+      catch (Win32Exception)
+      {
+        // NOP. (no program to open the link)
+      }
       _userTermsRead = true;
       SetControl(ControlState.AGREE);
     }
 
     private void button_PrivacyPolicy_Click(object sender, EventArgs e)
     {
-      Process.Start("https://license.example/privacy");
+      try
+      {
+        Process.Start("https://license.example/privacy");
+      }
+      catch (Win32Exception)
+      {
+        // NOP. (no program to open the link)
+      }
       _userProvacyRead = true;
       SetControl(ControlState.AGREE);
     }
