@@ -31,6 +31,10 @@ namespace Tests
 
         public void Dispose()
         {
+            if (!Directory.Exists(ConfigDir))
+            {
+                return;
+            }
             for (int i = 0; i < Files.Length; i++)
             {
                 string path = Path.Combine(ConfigDir, Files[i]);
