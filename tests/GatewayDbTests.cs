@@ -33,7 +33,7 @@ namespace Tests
         public GatewayDbTests()
         {
             Assert.Equal(Connector.SUCCESS, _connector.Init("admin", "", _dbPath));
-            _connector.SetValidPartsList(new Dictionary<string, string> { { "Wiping Roller", "M03" } });
+            _connector.SetValidPartsList(new Dictionary<string, string> { { "Feed Roller", "B1" }, { "Wiper Blade", "U01" } });
         }
 
         public void Dispose()
@@ -78,14 +78,16 @@ namespace Tests
             string serial;
             _connector.ReadSerialNumber(out serial);
             Assert.Equal("X7SN000123", serial);
-            foreach (var table in new[] { GatewayTable.status_info, GatewayTable.status_message_info, GatewayTable.maintenance_info, GatewayTable.firmware_update_info,
-                                          GatewayTable.head_cleaning_info, GatewayTable.spare_parts_info, GatewayTable.temperature_history, GatewayTable.usage_info,
-                                          GatewayTable.total_flushing_consumption, GatewayTable.job_info })
+            foreach (var table in new[] { GatewayTable.status_info, GatewayTable.status_message_info, GatewayTable.maintenance_info,
+                                          GatewayTable.head_cleaning_info, GatewayTable.temperature_history, GatewayTable.usage_info, GatewayTable.job_info })
             {
                 Assert.Equal(1, Count(table));
             }
-            Assert.Equal(2, Count(GatewayTable.job_ink_usage));
-            Assert.Equal(2, Count(GatewayTable.job_total_ink_usage));
+            Assert.Equal(4, Count(GatewayTable.spare_parts_info));
+            Assert.Equal(2, Count(GatewayTable.firmware_update_info));
+            Assert.Equal(10, Count(GatewayTable.job_ink_usage));
+            Assert.Equal(10, Count(GatewayTable.job_total_ink_usage));
+            Assert.Equal(10, Count(GatewayTable.total_flushing_consumption));
             Assert.Equal(2, Count(GatewayTable.total_ink_consumption));
 
             DBDataFormat[] messages;
@@ -170,6 +172,7 @@ namespace Tests
             Assert.Equal(Connector.SUCCESS, _connector.DeleteOverData(1, 1, 1, 1, 1, 1));
             Assert.Equal(1, Count(GatewayTable.status_info));
             Assert.Equal(1, Count(GatewayTable.job_info));
+            Assert.Equal(2, Count(GatewayTable.spare_parts_info));
         }
     }
 }
