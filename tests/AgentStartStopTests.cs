@@ -28,10 +28,8 @@ namespace Tests
             {
                 manager.AppConfig.SetDefault();
                 manager.AppConfig.Common.CommunicationStatus = collection;
-                manager.AppConfig.Common.MonitorInterval = 500;
+                manager.AppConfig.Common.MonitorInterval = 1000;
                 manager.AppConfig.Communication.Domain = domain;
-                manager.AppConfig.Communication.CommTimeout = 1000;
-                manager.AppConfig.Communication.CommRetry = 1;
                 manager.AppConfig.Communication.AuthServiceID = "agent-id";
                 manager.AppConfig.Communication.AuthServicePassword = "agent-password";
                 manager.AppConfig.JsonHeader.SerialNumber = "X7SN000123";

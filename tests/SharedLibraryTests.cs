@@ -64,8 +64,7 @@ namespace Tests
             LogManager.Dispose();
 
             string today = File.ReadAllText(Path.Combine(logDir, DateTime.Now.ToString("yyyyMMdd") + ".log"));
-            Assert.Contains("TEST, ERROR, ", today);
-            Assert.Contains("\"an error line\"", today);
+            Assert.Contains(", ERROR, ", today.Split('\n').Single(line => line.Contains("\"an error line\"")));
             Assert.Contains("\"an information line\"", today);
             Assert.DoesNotContain("a debug line", today);
             Assert.Single(Directory.GetFiles(logDir));

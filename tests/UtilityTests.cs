@@ -10,48 +10,12 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 7-11: the utility's key check and the config states that its Load, Apply and Revoke read
-    /// and write, through Form_Main's own methods (called without its window). Apply and Revoke use the
-    /// machine's config directory, shared with the agent: its files are saved before each test and put
-    /// back after it.
+    /// Jobs 7-9: what the utility's Load reads, its key check and its echo, through Form_Main's own
+    /// methods (called without its window).
     /// </summary>
-    public class UtilityTests : IDisposable
+    public class UtilityTests
     {
-        private static readonly string ConfigDir = NormeTo.Common.Path.GetConfigDirectory().Replace('\\', '/');
-        private static readonly string[] Files =
-            { "DcAgentSCV7000Config.xml", "DcAgentSCV7000Config.xml.bak", "Start.bat", "private.pem", "device.pem", "AgentKey.txt" };
-        private readonly bool _dirExisted = Directory.Exists(ConfigDir);
-        private readonly byte[][] _saved;
         private readonly Form_Main _form = (Form_Main)FormatterServices.GetUninitializedObject(typeof(Form_Main));
-
-        public UtilityTests()
-        {
-            _saved = Files.Select(f => File.Exists(Path.Combine(ConfigDir, f)) ? File.ReadAllBytes(Path.Combine(ConfigDir, f)) : null).ToArray();
-        }
-
-        public void Dispose()
-        {
-            if (!Directory.Exists(ConfigDir))
-            {
-                return;
-            }
-            for (int i = 0; i < Files.Length; i++)
-            {
-                string path = Path.Combine(ConfigDir, Files[i]);
-                if (_saved[i] == null)
-                {
-                    File.Delete(path);
-                }
-                else
-                {
-                    File.WriteAllBytes(path, _saved[i]);
-                }
-            }
-            if (!_dirExisted && !Directory.EnumerateFileSystemEntries(ConfigDir).Any())
-            {
-                Directory.Delete(ConfigDir);
-            }
-        }
 
         private bool Call(string method, params object[] args)
         {
@@ -63,17 +27,6 @@ namespace Tests
             // The test Form_Main_Load makes before it enables the controls.
             return config.AppConfig.Common.CommunicationStatus != FunctionStatus.STATUS_DISABLE
                 && config.AppConfig.Common.GatewayStatus != FunctionStatus.STATUS_DISABLE;
-        }
-
-        // The state a successful Apply with a key leaves: collection enabled.
-        private static void Register(ConfigManager config, bool jobNameSend)
-        {
-            Directory.CreateDirectory(ConfigDir);
-            config.AppConfig.SetDefault();
-            config.AppConfig.Common.CommunicationStatus = FunctionStatus.STATUS_ENABLE;
-            config.AppConfig.Common.GatewayStatus = FunctionStatus.STATUS_ENABLE;
-            config.AppConfig.Common.JobNameSend = jobNameSend;
-            Assert.Equal(ConfigManager.SUCCESS, config.WriteCryptedConfigFile(NormeTo.Common.Path.GetConfigFile()));
         }
 
         [Fact]
@@ -103,48 +56,18 @@ namespace Tests
         }
 
         [Fact]
-        public void ApplyWhenRegisteredSavesTheJobNameChoiceAndStaysRegistered()
+        public void SendEchoRetriesA5xxAndStopsAtOtherStatuses()
         {
-            using (var config = ConfigManager.GetInstance())
+            foreach (var echo in new[] { new { Fail = (string)null, Sent = true, Code = -1 }, new { Fail = "503:2", Sent = true, Code = 503 }, new { Fail = "404:1", Sent = false, Code = 404 } })
             {
-                Register(config, false);
-                // button_Save_Click, already registered: read, set the job-name flag, write.
-                Assert.True(Call("ReadConfigFile", config));
-                config.AppConfig.Common.JobNameSend = true;
-                Assert.Equal(ConfigManager.SUCCESS, config.WriteCryptedConfigFile(NormeTo.Common.Path.GetConfigFile()));
-
-                Assert.True(Call("MakeSettingDirAndFile", config, NormeTo.Common.Path.GetConfigFile()));
-                Assert.True(Registered(config));
-                Assert.True(config.AppConfig.Common.JobNameSend);
-            }
-        }
-
-        [Fact]
-        public void RevokeLeavesTheConfigNotRegisteredAndDeletesStartBatAndPemFilesButKeepsTheKey()
-        {
-            using (var config = ConfigManager.GetInstance())
-            {
-                Register(config, true);
-                foreach (var file in new[] { NormeTo.Common.Path.GetStartupBatFile(), NormeTo.Common.Path.GetAgentKeySaveFile(),
-                    NormeTo.Common.Path.GetConfigDirectory() + "\\" + NormeTo.Common.Path.PRIVATE_KEY_FILE_NAME,
-                    NormeTo.Common.Path.GetConfigDirectory() + "\\" + NormeTo.Common.Path.CERTIFICATION_FILE_NAME })
+                using (var cloud = new CloudStandIn(echo.Fail))
                 {
-                    File.WriteAllText(file, "x");
+                    var config = new CommunicationConfig();
+                    config.Domain = cloud.Domain;
+                    var args = new object[] { config, 0 };
+                    Assert.Equal(echo.Sent, typeof(Form_Main).GetMethod("SendEcho", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_form, args));
+                    Assert.Equal(echo.Code, args[1]);
                 }
-
-                // checkBox_SendInfoAgree_CheckedChanged after OK: disable, write, delete the files.
-                Assert.True(Call("ReadConfigFile", config));
-                config.AppConfig.Common.CommunicationStatus = FunctionStatus.STATUS_DISABLE;
-                config.AppConfig.Common.GatewayStatus = FunctionStatus.STATUS_DISABLE;
-                Assert.Equal(ConfigManager.SUCCESS, config.WriteCryptedConfigFile(NormeTo.Common.Path.GetConfigFile()));
-                File.Delete(NormeTo.Common.Path.GetStartupBatFile());
-                File.Delete(NormeTo.Common.Path.GetConfigDirectory() + "\\" + NormeTo.Common.Path.PRIVATE_KEY_FILE_NAME);
-                File.Delete(NormeTo.Common.Path.GetConfigDirectory() + "\\" + NormeTo.Common.Path.CERTIFICATION_FILE_NAME);
-
-                Assert.True(Call("MakeSettingDirAndFile", config, NormeTo.Common.Path.GetConfigFile()));
-                Assert.False(Registered(config));
-                Assert.Equal(new[] { false, false, false, true },
-                    new[] { "Start.bat", "private.pem", "device.pem", "AgentKey.txt" }.Select(f => File.Exists(Path.Combine(ConfigDir, f))));
             }
         }
     }

@@ -14,7 +14,7 @@ namespace GatewayStandIn
         // Spare parts the printer reports, by RelatecomponentName, and their gateway supply IDs.
         static readonly Dictionary<string, string> ValidParts = new Dictionary<string, string>()
         {
-            { "Feed Roller", "B1" }, { "Head", "31" }, { "Wiping Roller", "M03" }, { "Wiper Blade", "U01" },
+            { "Feed Roller", "B1" }, { "Head 1", "00" }, { "Wiping Roller", "M03" }, { "Wiper Blade", "U01" },
         };
 
         static void Main(string[] args)
