@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using Configuration;
 using Gateway.CommonLib;
@@ -20,7 +19,7 @@ namespace Tests
         public static readonly string Path = Common.Path.GetConfigFile().Replace('\\', '/');
         private readonly string _saved;
 
-        public AgentConfig(FunctionStatus collection, string domain, Action<Config> change = null)
+        public AgentConfig(FunctionStatus collection, string domain)
         {
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path));
             _saved = File.Exists(Path) ? File.ReadAllText(Path) : null;
@@ -33,7 +32,6 @@ namespace Tests
                 manager.AppConfig.Communication.AuthServiceID = "agent-id";
                 manager.AppConfig.Communication.AuthServicePassword = "agent-password";
                 manager.AppConfig.JsonHeader.SerialNumber = "X7SN000123";
-                change?.Invoke(manager.AppConfig);
                 manager.WriteCryptedConfigFile(Path);
             }
         }
