@@ -7,7 +7,6 @@
 #                                   "Certification"}, a freshly made key and certificate; 401 when
 #                                   Id/Password are not --auth-id/--auth-password
 #   GET  /s/devices/statuses        the utility's echo             -> 200
-#   POST /_control {"status": 503, "count": 1}  the next 1 request answers 503 (loopback only)
 #   POST /_push                     sends "REQUEST" to every subscribed agent; answers
 #                                   {"reached": n} (loopback only)
 # Pub/sub: plain TCP on 127.0.0.1:--pubsub-port, one line each way, as in stubs/Wrapper/AwsIot.cs:
@@ -121,10 +120,10 @@ class Handler(http.server.BaseHTTPRequestHandler):
         cloud = self.server.cloud
         path = urllib.parse.urlsplit(self.path).path
         body = self.rfile.read(int(self.headers.get("Content-Length") or 0))
-        if path in ("/_control", "/_push"):
+        if path == "/_push":
             if method != "POST" or self.client_address[0] not in LOOPBACK:
                 return self.answer(method, path, 403, {"message": "loopback POST only"})
-            return self.control(body) if path == "/_control" else self.push(method, path)
+            return self.push(method, path)
 
         data = None
         if body:
@@ -134,7 +133,7 @@ class Handler(http.server.BaseHTTPRequestHandler):
                 data = body.decode("utf-8", "replace")
         status = cloud.take_failure()
         if status is not None:
-            reply = {"message": "failure asked for through --fail or /_control"}
+            reply = {"message": "failure asked for through --fail"}
         elif (method, path) not in (("POST", EVENT), ("POST", PERIODIC), ("POST", CERT),
                                     ("GET", ECHO)):
             status, reply = 404, {"message": "no such path"}
@@ -157,18 +156,6 @@ class Handler(http.server.BaseHTTPRequestHandler):
         key, crt = make_device_cert(str(data["SerialNo"]))
         return 200, {"EndPoint": "127.0.0.1:%d" % args.pubsub_port,
                      "PrivateKey": key, "Certification": crt}
-
-    def control(self, body):
-        cloud = self.server.cloud
-        try:
-            order = json.loads(body.decode("utf-8"))
-            status, count = int(order["status"]), int(order.get("count", 1))
-        except (ValueError, KeyError, TypeError, AttributeError):
-            return self.answer("POST", "/_control", 400,
-                               {"message": 'expected {"status": 503, "count": 1}'})
-        with cloud.lock:
-            cloud.fail_status, cloud.fail_count = status, count
-        self.answer("POST", "/_control", 200, {"status": status, "count": count})
 
     def push(self, method, path):
         reached = self.server.cloud.push()
