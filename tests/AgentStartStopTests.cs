@@ -27,6 +27,7 @@ namespace Tests
             {
                 manager.AppConfig.SetDefault();
                 manager.AppConfig.Common.CommunicationStatus = collection;
+                manager.AppConfig.Common.GatewayStatus = collection;
                 manager.AppConfig.Common.MonitorInterval = 1000;
                 manager.AppConfig.Communication.Domain = domain;
                 manager.AppConfig.Communication.AuthServiceID = "agent-id";
