@@ -93,7 +93,7 @@ namespace Tests
                 File.WriteAllText(keyFile, "saved-key");
                 RunUtility(form =>
                 {
-                    Assert.Equal(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Form_Main).Assembly.Location), "Config", "DcAgentSCV7000Config.xml")), File.ReadAllText(AgentConfig.Path));
+                    Assert.Equal(File.ReadAllText(NormeTo.Common.Path.GetBaseConfigFilePath().Replace('\\', '/')), File.ReadAllText(AgentConfig.Path));
                     Assert.False(Find<CheckBox>(form, "checkBox_SendInfoAgree").Enabled);
                     Assert.False(Find<Button>(form, "button_Save").Enabled);
                     Assert.Equal("saved-key", Find<TextBox>(form, "textBox_AgentKey").Text);
