@@ -107,6 +107,10 @@ namespace Tests
             Assert.Equal(Connector.SUCCESS, _connector.ReadHeadMaxMinTemperature(out max, out min));
             Assert.Equal(46, max);
             Assert.Equal(19, min);
+
+            // A spare part sent without its counter keeps -1, not a reading of 0.
+            string noCounter = Sample("03_maintenance.json").Replace("\"CounterValue\": 0, ", "");
+            Assert.All(Parse(noCounter).MaintenanceInfo.SparePartsInfo, part => Assert.Equal(-1, part.CounterValue));
         }
 
         [Fact]

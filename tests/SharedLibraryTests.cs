@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Configuration;
 using Gateway.CommonLib;
 using Gateway.Log;
@@ -38,6 +40,11 @@ namespace Tests
                 Assert.Equal("first", manager.AppConfig.JsonHeader.AgentCode);
                 Assert.NotEqual("broken", File.ReadAllText(path));
 
+                // A missing config with a good backup is restored from it, not made anew.
+                File.Delete(path);
+                Assert.Equal(ConfigManager.SUCCESS, manager.ReadCryptedConfigFile(path, true));
+                Assert.Equal("first", manager.AppConfig.JsonHeader.AgentCode);
+
                 File.Delete(path);
                 File.Delete(Path.Combine(dir, "DcAgentSCV7000Config.xml.bak"));
                 Assert.Equal(ConfigManager.ERROR_READ_CONFIG_FILE, manager.ReadCryptedConfigFile(path, false));
@@ -68,6 +75,17 @@ namespace Tests
             Assert.Contains("\"an information line\"", today);
             Assert.DoesNotContain("a debug line", today);
             Assert.Single(Directory.GetFiles(logDir));
+
+            // The day's first line cannot open the new file: the next writer, on another thread, is not blocked.
+            LogManager.Init(LogMode.LOG_FILE, LogLevel.LEVEL_INFORMATION, false, "TEST", target);
+            typeof(LogManager).GetField("_currentLogFileDate_yyyyMMdd", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "20200104");
+            Directory.Delete(logDir, true);
+            Assert.ThrowsAny<IOException>(() => LogManager.OutputLogE("Tests", "a line of the next day"));
+            Directory.CreateDirectory(logDir);
+            LogManager.Dispose();
+            LogManager.Init(LogMode.LOG_FILE, LogLevel.LEVEL_INFORMATION, false, "TEST", target);
+            Assert.True(Task.Run(() => LogManager.OutputLogE("Tests", "a line after the failure")).Wait(TimeSpan.FromSeconds(10)));
+            LogManager.Dispose();
         }
 
         [Fact]

@@ -479,10 +479,12 @@ namespace Configuration
         public int CreateConfigFile( string path )
         {
             var basePath = Path.GetDirectoryName( path );
+            var backupFilePath = basePath + "\\" + CONFIG_BACKUP_FILE_NAME;
             if ( !Directory.Exists( basePath ) ) {
                 Directory.CreateDirectory( basePath );
             }
-            else if ( File.Exists( path ) ) {
+            else if ( File.Exists( path ) || ( File.Exists( backupFilePath ) && new FileInfo( backupFilePath ).Length > 0 ) ) {
+                // 中身のあるバックアップファイルがあれば、呼び出し元がそこから復元する
                 return SUCCESS;
             }
 

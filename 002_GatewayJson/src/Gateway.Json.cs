@@ -417,7 +417,7 @@ namespace Gateway.Json
 		public String ChangedDateTime { get; set; }
 		[JsonProperty("Reason")]
 		public String Reason { get; set; }
-		[JsonProperty("CounterValue"), DefaultValue(-1)]
+		[JsonProperty("CounterValue", DefaultValueHandling = DefaultValueHandling.Populate), DefaultValue(-1)]
 		public Double CounterValue { get; set; }
 		[JsonProperty("CounterUnit")]
 		public String CounterUnit { get; set; }

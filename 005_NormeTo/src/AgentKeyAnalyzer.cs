@@ -60,9 +60,10 @@ namespace NormeTo
 
             _awsIotWrapper = new AwsIot();
 
-            // The wrapper is not disposed on this early return; only the passing path disposes it.
             if (!_awsIotWrapper.CheckAgentKey(key))
             {
+                _awsIotWrapper.Dispose();
+                _awsIotWrapper = null;
                 return ERROR_KEY_CERT;
             }
 

@@ -270,6 +270,11 @@ namespace NormeTo
         // if the echo fails, these values stay on disk with collection still disabled.
         using (ConfigManager config = ConfigManager.GetInstance())
         {
+          if (!ReadConfigFile(config))
+          {
+            return;
+          }
+
           // Embedded NUL characters are stripped from the server URL taken from the key, so the
           // domain holds only the readable part.
           config.AppConfig.Communication.Domain = keyInfo.ServerURL.Replace("\0", "");

@@ -188,16 +188,22 @@ namespace Gateway.Log
             else if (_logMode == LogMode.FILE && _streamWriter != null)
             {
                 _fileLogMutex.WaitOne();
-                // The first line written after midnight closes the old file and opens the new
-                // day's file before it writes.
-                if (_currentLogFileDate_yyyyMMdd != currentDate)
+                try
                 {
-                    ChangeNextFile(currentDate);
+                    // The first line written after midnight closes the old file and opens the new
+                    // day's file before it writes.
+                    if (_currentLogFileDate_yyyyMMdd != currentDate)
+                    {
+                        ChangeNextFile(currentDate);
+                    }
+                    _streamWriter.WriteLine(outputMessage);
+                    _streamWriter.Flush();
                 }
-                _streamWriter.WriteLine(outputMessage);
-                _streamWriter.Flush();
-                // If a write throws, this release is skipped and the mutex stays held.
-                _fileLogMutex.ReleaseMutex();
+                finally
+                {
+                    // Released even when a write or the reopen throws.
+                    _fileLogMutex.ReleaseMutex();
+                }
             }
         }
 
