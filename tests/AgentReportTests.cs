@@ -28,8 +28,11 @@ namespace Tests
             using (new AgentConfig(FunctionStatus.STATUS_ENABLE, cloud.Domain))
             using (var agent = new AgentRun(AgentRun.Samples()))
             {
-                var device = Device(cloud.WaitFor(r => r.Key.Contains("statuses_event-200")).Value);
+                var report = cloud.WaitFor(r => r.Key.Contains("statuses_event-200")).Value;
+                var device = Device(report);
                 Assert.NotNull(device["StatusInfo"]["AgentON"]);
+                // The JSON dump (on by default) leaves what is sent as it was made.
+                Assert.Equal("", (string)report["ServiceInfo"]["UserCode"]);
                 var jobEnd = device["JobInfo"]["JobEnd"];
                 Assert.Equal("Completed", (string)jobEnd["Result"]);
                 // Cyan: 100000 small, 200000 medium and 300000 large dots of 1.5, 4 and 8 pl.

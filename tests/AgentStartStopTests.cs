@@ -76,7 +76,8 @@ namespace Tests
             Assert.Equal(LogLevel.NORMAL, option.LogLevelFilter);
 
             string message;
-            Assert.True(option.SetOptionParam(new[] { "-LM:TRACE", "-LL:1", "-LT", "-mc", "-lm:file" }, out message));
+            Assert.False(option.SetOptionParam(new[] { "-LM:TRACE", "-LL:1", "-LT", "-mc", "-lm:file" }, out message));
+            Assert.Equal("-lm:file ", message);
             Assert.Equal(LogMode.CONSOLE, option.LogModeSetting);
             Assert.Equal(LogLevel.MAX, option.LogLevelFilter);
             Assert.True(option.LogTestOutput);

@@ -213,9 +213,9 @@ namespace PCAgentForSCV7000
                         break;
 
                     // Matching is exact and case-sensitive. An unrecognised argument, such as
-                    // "-lm:trace", is skipped without a message.
+                    // "-lm:trace", changes no setting and is returned in message.
                     default:
-
+                        message += option[i] + " ";
                         break;
                 }
             }

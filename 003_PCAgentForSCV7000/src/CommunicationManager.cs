@@ -94,7 +94,7 @@ namespace PCAgentForSCV7000
         /// <summary>
         /// MQTTエンドポイント取得JSON
         /// </summary>
-        private static readonly string JSON_BASE = @"{""Id"" : ""#ID#"",""Password"" : ""#PASSWORD#"",""SerialNo"" : ""#SERIAL_NO#""}";
+        private static readonly string JSON_BASE = @"{""Id"" : #ID#,""Password"" : #PASSWORD#,""SerialNo"" : #SERIAL_NO#}";
 
         #endregion
 
@@ -196,14 +196,19 @@ namespace PCAgentForSCV7000
                 }
             }
 
-            _communication.Dispose();
-            _communication = null;
+            if (_communication != null)
+            {
+                _communication.Dispose();
+                _communication = null;
+            }
 
             if (_sendProcess != null)
             {
                 _sendProcess.Dispose();
                 _sendProcess = null;
             }
+
+            _semaphoreSlim.Release();
         }
 
         #endregion
@@ -287,8 +292,8 @@ namespace PCAgentForSCV7000
             string response = null;
             HttpWebResponse hr = null;
 
-            // RequestBody作成
-            var request_body = JSON_BASE.Replace(@"#ID#", id).Replace(@"#PASSWORD#", password).Replace(@"#SERIAL_NO#", serial);
+            // RequestBody作成 (値はJSON文字列として埋め込む)
+            var request_body = JSON_BASE.Replace(@"#ID#", Newtonsoft.Json.JsonConvert.ToString(id)).Replace(@"#PASSWORD#", Newtonsoft.Json.JsonConvert.ToString(password)).Replace(@"#SERIAL_NO#", Newtonsoft.Json.JsonConvert.ToString(serial));
 
             // 送信 & Retry
             var send_complete = false;
@@ -350,7 +355,11 @@ namespace PCAgentForSCV7000
             {
                 // mqttエンドポイントと証明書の取得処理
                 string mqttEndpointLocal = null;
-                MakeCertForMqtt(response, out mqttEndpointLocal);
+                int ret = MakeCertForMqtt(response, out mqttEndpointLocal);
+                if (ret != SUCCESS)
+                {
+                    return ret;
+                }
                 mqttEndpoint = mqttEndpointLocal;
                 LogManager.OutputLogI(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, $"[PubSub] Success get mqtt endpoint: {mqttEndpointLocal}", LogLevel.INFO);
 
@@ -498,6 +507,7 @@ namespace PCAgentForSCV7000
                     }
 
                     // 送信処理実行
+                    _communicationStatus = false;
                     for (int i = 0; i < _sendTimeoutRetry; ++i)
                     {
 
@@ -515,8 +525,8 @@ namespace PCAgentForSCV7000
                         if (result == Communication.SUCCESS)
                         {
                             LogManager.OutputLogI(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, $"<COMM> Send Success -> {item.FileName}, Response: {response}", LogLevel.DEBUG);
-                            // Success is recorded only here. Failure paths leave
-                            // _communicationStatus at its previous value.
+                            // Success is recorded only here. It is cleared before each item, so
+                            // a failed item is never taken for sent.
                             _communicationStatus = true;
                             break;
                         }
@@ -633,6 +643,9 @@ namespace PCAgentForSCV7000
             }
 
             bool is_certificated = false;
+            // Set once the certified flag is cleared: the saved files then no longer count, so a
+            // fresh certificate is requested.
+            bool is_certificate_reset = false;
             int failed_count = 0;
 
             // Each round re-reads the configuration, makes sure a certificate exists and tries to
@@ -661,9 +674,10 @@ namespace PCAgentForSCV7000
                         string tmp_url = "https://" + pDomain + pCheckURL;
 
                         WebProxy myProxy = new WebProxy();
-                        // The OS proxy for the check URL is queried only when no proxy address is
-                        // configured.
-                        if(string.IsNullOrEmpty(cManager.AppConfig.Communication.ProxySettings.Address))
+                        // The configured proxy address is used; the OS proxy for the check URL is
+                        // queried only when none is configured.
+                        local_proxy = cManager.AppConfig.Communication.ProxySettings.Address;
+                        if(string.IsNullOrEmpty(local_proxy))
                         {
                             //WindowsOSに問い合わせ
                             local_proxy = Communication.GetDefaultProxy(tmp_url);
@@ -702,10 +716,10 @@ namespace PCAgentForSCV7000
                 }
 
                 // 証明書判定
-                if (File.Exists(pPrivateKeyPath) && File.Exists(pCertificationPath))
+                if (!is_certificate_reset && File.Exists(pPrivateKeyPath) && File.Exists(pCertificationPath))
                 {
                     // Existing key and certificate files count as certified at the start of every
-                    // round, whatever earlier failures reset.
+                    // round until failures clear the flag.
                     is_certificated = true;
                 }
                 else
@@ -779,6 +793,7 @@ namespace PCAgentForSCV7000
                         if (string.IsNullOrEmpty(pEndpoint))
                         {
                             is_certificated = false;
+                            is_certificate_reset = true;
                         }
                     }
                 }
@@ -804,6 +819,7 @@ namespace PCAgentForSCV7000
                         {
                             failed_count = 0;
                             is_certificated = false;
+                            is_certificate_reset = true;
                             LogManager.OutputLogE(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, $"Error GetCert Mode. Ret: {ret}", LogLevel.INFO);
                         }
                         else

@@ -43,8 +43,8 @@ namespace PCAgentForSCV7000
         private static readonly int INK_STATUS_END = 3;
         private static readonly int INK_NO_COLOR = 0;
         /// <summary>
-        /// TYPE is 1002 for normal ink and 1012 for varnish; VARNISH_INKID also has the value 1012,
-        /// but it is compared against an agent ink id.
+        /// TYPE is 1002 for normal ink and 1012 for varnish; VARNISH_INKID is the agent ink id of
+        /// varnish, compared against the ink id of each slot.
         /// </summary>
         private static readonly int INK_TYPE_BOTTLE = 1002;
         private static readonly int INK_TYPE_VARNISH = 1012;
@@ -54,7 +54,7 @@ namespace PCAgentForSCV7000
         /// This constant is not used in this class.
         /// </summary>
         private static readonly string FLAG_CATRIDGE_IN = "i";
-        private static readonly int VARNISH_INKID = 1012;
+        private static readonly int VARNISH_INKID = (int)Enums.CartridgeId.V;
 
         private static readonly int MENTE_INK = 1;
         private static readonly int INK = 0;
@@ -345,8 +345,7 @@ namespace PCAgentForSCV7000
                 probJobj.Add(JSON_KEY_S_INDEX, new JValue((Int64)row.Key));
                 probJobj.Add(JSON_KEY_LEV, new JValue((Int64)LEV_UNKNOWN));
                 //Varnishデータ変換する
-                if( InkInfoDefinition.GatewayInKIdToAgentInkId.ContainsKey(row.Key)
-                    && InkInfoDefinition.GatewayInKIdToAgentInkId[row.Key] == VARNISH_INKID) 
+                if( InkInfoDefinition.GetInkId(row.Key) == VARNISH_INKID) 
                 {
                     probJobj.Add(JSON_KEY_TYPE, new JValue((Int64)INK_TYPE_VARNISH));
                 }

@@ -132,7 +132,7 @@ namespace PCAgentForSCV7000
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
-                if (data[GatewayTable.usage_info].Length < 0)
+                if (data[GatewayTable.usage_info].Length == 0)
                 {
                     return ERROR_NO_TARGET_OBJECT;
                 }
@@ -162,11 +162,6 @@ namespace PCAgentForSCV7000
 
                 List<JObject> messageList = new List<JObject>();
                 // サービス用の部品交換データを作る
-                if (partsDictionary.Count == 0)
-                {
-                    // 一つもデータが無い場合
-                    return SUCCESS;
-                }
                 try
                 {
                     foreach (var item in partsDictionary)
@@ -238,11 +233,6 @@ namespace PCAgentForSCV7000
                 // 寿命切れパーツのデータを作る
                 var lifetimeDeviceList = GetLifetimeServicePartsData();
                 List<JObject> messageDictionary = new List<JObject>();
-                if (lifetimeDeviceList.Count == 0)
-                {
-                    // Returning here leaves contents null and skips the history save at the end.
-                    return SUCCESS;
-                }
                 // Parts changed on or after the last check's date get a fresh entry with Sended =
                 // false. That re-arms their lifetime message.
                 int totalCountTypeParts = UpdateNewChangedParts(lifetimeDeviceList, _lastCheckDatetime, ref lifetimePartsSendCommon);
@@ -287,11 +277,6 @@ namespace PCAgentForSCV7000
                 // ユーザメンテナンス定期部品のデータを作る
                 var userMaintenanceDeviceList = GetUserMaintenacePartsData();
                 List<JObject> userMaintenancePartsMessageDictionary = new List<JObject>();
-                if (userMaintenanceDeviceList.Count == 0)
-                {
-                    // As above, contents stays null and the history is not saved on this path.
-                    return SUCCESS;
-                }
                 try
                 {
                     foreach (var item in userMaintenanceDeviceList)
@@ -441,6 +426,10 @@ namespace PCAgentForSCV7000
                 double counterValue = -1;
                 // カウンタ値単位
                 string counterUnit = null;
+                if (!info.FindValue(COLUMN_COUNTER_VALUE, ref counterValue) || !info.FindValue(COLUMN_COUNTER_UNIT, ref counterUnit))
+                {
+                    continue;
+                }
                 // Records are grouped per part ID. Several rows with the same ID become one list
                 // of changes.
                 if (_partsDictionary.ContainsKey(id))
@@ -672,7 +661,7 @@ namespace PCAgentForSCV7000
                     break;
             }
 
-            if (recommendedExchange <= 0)
+            if (exchangeDay <= 0)
             {
                 return new DateTime(0); ;
             }

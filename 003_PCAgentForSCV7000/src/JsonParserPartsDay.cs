@@ -667,9 +667,9 @@ namespace PCAgentForSCV7000
                     break;
             }
 
-            // A non-positive limit gives STATUS_UNKNOWN. daysElapsed is still set, so the Count
-            // field is always filled.
-            if (recommendedExchange <= 0)
+            // A non-positive limit, or a unit other than day or month, gives STATUS_UNKNOWN.
+            // daysElapsed is still set, so the Count field is always filled.
+            if (limitDays <= 0)
             {
                 return result;
             }

@@ -568,7 +568,11 @@ namespace PCAgentForSCV7000
             mergeDatetime = new DateTime(0);
             if (latestStatustList == null || latestStatustList.Count == 0)
             {
-                mergeDatetime = statusData.First().Value;
+                // Nothing to merge with: a group that is missing or empty leaves DateTime(0).
+                if (statusData != null && statusData.Count > 0)
+                {
+                    mergeDatetime = statusData.First().Value;
+                }
                 return;
             }
             if (statusData == null || statusData.Count == 0)
@@ -718,7 +722,7 @@ namespace PCAgentForSCV7000
                 case 12517:
                 case 12518:
                 case 12519:
-                    tmpErrCode = ERROR_CODE_IDLE;
+                    tmpErrCode = ERROR_CODE_WARNING;
                     break;
                 /// ////////////////////////////////////////////////////////////// ///
 

@@ -786,9 +786,8 @@ namespace PCAgentForSCV7000
                                 }
                                 // Only the dump copy is changed: empty string literals become null
                                 // in the file, while the queued JSON is left as generated.
-                                eventJsonString = eventJsonString.Replace("\"\"", "null");
                                 prefix = "E_" + Common.Convert.ConvertDataTypeToString(type, collectType) + "_{" + strTimestamp + "}_";
-                                Gateway.Log.Dump.JsonFile(prefix, eventJsonString);
+                                Gateway.Log.Dump.JsonFile(prefix, eventJsonString.Replace("\"\"", "null"));
                                 LogManager.OutputLogI("" + GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Dump json", LogLevel.INFO);
                             }
 
@@ -799,9 +798,8 @@ namespace PCAgentForSCV7000
                                 {
                                     type = "P";
                                 }
-                                periodicJsonString = periodicJsonString.Replace("\"\"", "null");
                                 prefix = "P_" + Common.Convert.ConvertDataTypeToString(type, collectType) + "_{" + strTimestamp + "}_";
-                                Gateway.Log.Dump.JsonFile(prefix, periodicJsonString);
+                                Gateway.Log.Dump.JsonFile(prefix, periodicJsonString.Replace("\"\"", "null"));
                                 LogManager.OutputLogI("" + GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Dump json", LogLevel.INFO);
                             }
                         }

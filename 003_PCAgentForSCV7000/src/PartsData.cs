@@ -50,8 +50,7 @@ namespace PCAgentForSCV7000
             DedicatedId = dedicatedId;
             PartsName = name;
             ExchangeLimit = limit;
-            // The unit is always "month", whatever limitUnit is passed in.
-            ExchangeLimitUnit = "month";
+            ExchangeLimitUnit = limitUnit;
             Reason = reason;
             CounterValue = counterValue;
             CounterUnit = counterUnit;

@@ -283,6 +283,10 @@ namespace PCAgentForSCV7000
                 {
                      //アクセス権外のプロセスなのでgatewayのプロセスでは絶対ないのでスルー
                 }
+                finally
+                {
+                    gatewayProcess.Dispose();
+                }
             }
 
             return false;
