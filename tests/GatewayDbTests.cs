@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Gateway.DB;
+using FirebirdSql.Data.FirebirdClient;
 using Gateway.Json;
 using Xunit;
 
@@ -108,9 +109,68 @@ namespace Tests
             Assert.Equal(46, max);
             Assert.Equal(19, min);
 
+            // Each table's rows name their own table.
+            DBDataFormat[] totals;
+            _connector.Select(GatewayTable.job_total_ink_usage, out totals);
+            Assert.Equal("JOB_TOTAL_INK_USAGE", totals[0].Table);
+            _connector.Select(GatewayTable.total_flushing_consumption, out totals);
+            Assert.Equal("TOTAL_FLUSHING_CONSUMPTION", totals[0].Table);
+
+            // A later status whose code the convert table does not know still keeps its head temperature.
+            string unknownCode = Sample("01_status.json").Replace("20261213T090000+0000", "20261213T100000+0000").Replace("\"StatusCode\": \"1\"", "\"StatusCode\": \"999999\"");
+            Assert.Equal(Connector.SUCCESS, _connector.InsertOrUpdate(Parse(unknownCode), DateTime.Now));
+            Assert.Equal(2, Count(GatewayTable.temperature_history));
+
             // A spare part sent without its counter keeps -1, not a reading of 0.
             string noCounter = Sample("03_maintenance.json").Replace("\"CounterValue\": 0, ", "");
             Assert.All(Parse(noCounter).MaintenanceInfo.SparePartsInfo, part => Assert.Equal(-1, part.CounterValue));
+        }
+
+        private int Execute(string sql, params object[] values)
+        {
+            var builder = new FbConnectionStringBuilder { Database = _dbPath, UserID = "admin", ServerType = FbServerType.Embedded, ClientLibrary = "fbclient.dll", Pooling = false };
+            using (var connection = new FbConnection(builder.ConnectionString))
+            using (var command = new FbCommand(sql, connection))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                }
+                connection.Open();
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void ColoursAreReadAgainAfterTheFirstReadFailed()
+        {
+            // Two inks of one name: the colour table cannot be read, and the job's inks are refused.
+            Assert.Equal(1, Execute("UPDATE ink_color SET ink_color_name = @p0 WHERE ink_id = @p1", "Cyan", 1));
+            Assert.NotEqual(Connector.SUCCESS, _connector.InsertOrUpdate(Parse(Sample("02_job.json")), DateTime.Now));
+            Assert.Equal(1, Execute("UPDATE ink_color SET ink_color_name = @p0 WHERE ink_id = @p1", "Magenta", 1));
+            Assert.Equal(Connector.SUCCESS, _connector.InsertOrUpdate(Parse(Sample("02_job.json")), DateTime.Now));
+            Assert.Equal(10, Count(GatewayTable.job_ink_usage));
+        }
+
+        [Fact]
+        public void AnOlderDatabaseIsSetAsideOverTheCopyOfAnEarlierUpgrade()
+        {
+            Assert.Equal(1, Execute("UPDATE db_system_info SET system_value = @p0 WHERE system_key = @p1", "1.1.0.0", Connector.DB_VERSION_KEY));
+            string earlierCopy = Path.Combine(Path.GetDirectoryName(_dbPath), Connector.DB_FILE_NAME_OLD_VER);
+            File.WriteAllText(earlierCopy, "the copy of an earlier upgrade");
+            try
+            {
+                var upgraded = new Connector();
+                Assert.Equal(Connector.SUCCESS, upgraded.Init("admin", "", _dbPath));
+                string version;
+                Assert.Equal(Connector.SUCCESS, upgraded.GetDBVersion(out version));
+                Assert.Equal(Connector.DB_VERSION_LATEST, version);
+                Assert.NotEqual("the copy of an earlier upgrade", File.ReadAllText(earlierCopy));
+            }
+            finally
+            {
+                File.Delete(earlierCopy);
+            }
         }
 
         [Fact]

@@ -154,7 +154,7 @@ namespace Gateway.DB {
                         {
                             transaction.Rollback();
                         }
-                        LogManager.OutputLogF(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Execute -> " + queryList[idx], LogLevel.LEVEL_ERROR);
+                        LogManager.OutputLogF(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Execute -> " + command.CommandText, LogLevel.LEVEL_ERROR);
                         return ERROR_DELETE_LIMIT_OVER_ITEM;
                     }
                     finally

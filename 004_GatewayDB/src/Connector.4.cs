@@ -389,6 +389,9 @@ namespace Gateway.DB
 
             if (tmpStatusCode.Count() == 0)
             {
+                // The temperature history is still stored.
+                sendCommand = sendSqlCommand.ToArray();
+                sendCommandDelay = sendSqlDelay.ToArray();
                 return SUCCESS;
             }
 

@@ -548,7 +548,9 @@ namespace Gateway.DB
             }
             if (_colorNameDictionary == null)
             {
-                _colorNameDictionary = new Dictionary<string, int>();
+                // The table is kept only once it has been read whole, so a failed read is tried
+                // again on the next lookup.
+                var colorNameDictionary = new Dictionary<string, int>();
 
                 using (var fbConnection = new FbConnection(_fbStringBuilder.ConnectionString))
                 using (var fbCommand = fbConnection.CreateCommand())
@@ -591,9 +593,10 @@ namespace Gateway.DB
                             {
                                 // A color name listed twice in INK_COLOR makes Add throw, which is
                                 // reported below as ERROR_SELECT.
-                                _colorNameDictionary.Add(reader.GetString(0), reader.GetInt32(1));
+                                colorNameDictionary.Add(reader.GetString(0), reader.GetInt32(1));
                             }
                         }
+                        _colorNameDictionary = colorNameDictionary;
                     }
                     catch (Exception e)
                     {

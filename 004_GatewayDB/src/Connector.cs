@@ -80,8 +80,10 @@ namespace Gateway.DB
 						}
 						if (dbVersion != DB_VERSION_LATEST)
 						{
-							// File is older version
-							File.Move(dbPathFinal, (string.IsNullOrEmpty(dir) ? Path.GetDirectoryName(dbPathFinal) : dir) + @"\" + DB_FILE_NAME_OLD_VER);
+							// File is older version (the copy of an earlier upgrade is replaced)
+							string dbPathOldVer = (string.IsNullOrEmpty(dir) ? Path.GetDirectoryName(dbPathFinal) : dir) + @"\" + DB_FILE_NAME_OLD_VER;
+							File.Delete(dbPathOldVer);
+							File.Move(dbPathFinal, dbPathOldVer);
 							if (CreateDB(dbPathFinal) != SUCCESS)
 							{
 								LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "DB Create Exception", LogLevel.DEBUG);
@@ -257,7 +259,7 @@ namespace Gateway.DB
 							sqlTransaction.Rollback();
 						}
 						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, e.Message, LogLevel.FATAL);
-						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Execute -> " + sqlCommandArray[cnt], LogLevel.FATAL);
+						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Execute -> " + fbCommand.CommandText, LogLevel.FATAL);
 						return ERROR_INSERT_OR_UPDATE;
 					}
 					finally
@@ -348,7 +350,7 @@ namespace Gateway.DB
 							sqlTransaction.Rollback();
 						}
 						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, e.Message, LogLevel.FATAL);
-						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Execute -> " + sqlCommandArray[cnt], LogLevel.FATAL);
+						LogManager.OutputLogF(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Execute -> " + fbCommand.CommandText, LogLevel.FATAL);
 						return ERROR_INSERT_OR_UPDATE;
 					}
 					finally

@@ -231,6 +231,7 @@ namespace Gateway.DB
     {
         public DBDataFormatDbSystemInfo() : base(NAME_TABLE)
         {
+            SetColumnDefine(TableColumnDef.Select(column => new DBData(column.Item1, null, column.Item2, column.Item3)).ToArray());
         }
 
         public static readonly string NAME_TABLE = "DB_SYSTEM_INFO";

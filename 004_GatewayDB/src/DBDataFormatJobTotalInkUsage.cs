@@ -4,7 +4,8 @@ namespace Gateway.DB
 {
     /// <summary>
     /// Table format for JOB_TOTAL_INK_USAGE. It reuses the parent constructor, which builds its
-    /// layout from the parent's columns; the two column lists are identical.
+    /// layout from the parent's columns; the two column lists are identical. The table name is
+    /// its own.
     /// </summary>
     public class DBDataFormatJobTotalInkUsage : DBDataFormatJobInkUsage
     {
@@ -13,6 +14,14 @@ namespace Gateway.DB
         /// カラムの名称について
         /// </summary>
         public new static readonly string NAME_TABLE = "JOB_TOTAL_INK_USAGE";
+
+        /// <summary>
+        ///  コンストラクタ
+        /// </summary>
+        public DBDataFormatJobTotalInkUsage()
+        {
+            Table = NAME_TABLE;
+        }
 
         /// <summary>
         /// カラムの定義について

@@ -4,7 +4,7 @@ namespace Gateway.DB
 {
     /// <summary>
     /// Table format for TOTAL_FLUSHING_CONSUMPTION. It reuses the base constructor, which builds
-    /// its layout from the parent's TableColumnDef and table name.
+    /// its layout from the parent's TableColumnDef; the table name is its own.
     /// </summary>
     public class DBDataFormatTotalFlushingInkConsumption : DBDataFormatTotalInkConsumption
     {
@@ -12,6 +12,14 @@ namespace Gateway.DB
         /// カラムの名称について
         /// </summary>
         public new static readonly string NAME_TABLE = "TOTAL_FLUSHING_CONSUMPTION";
+
+        /// <summary>
+        ///  コンストラクタ
+        /// </summary>
+        public DBDataFormatTotalFlushingInkConsumption()
+        {
+            Table = NAME_TABLE;
+        }
 
         /// <summary>
         /// カラムの定義について
