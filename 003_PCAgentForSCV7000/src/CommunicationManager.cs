@@ -1,4 +1,5 @@
 using Gateway.Log;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -293,7 +294,7 @@ namespace PCAgentForSCV7000
             HttpWebResponse hr = null;
 
             // RequestBody作成 (値はJSON文字列として埋め込む)
-            var request_body = JSON_BASE.Replace(@"#ID#", Newtonsoft.Json.JsonConvert.ToString(id)).Replace(@"#PASSWORD#", Newtonsoft.Json.JsonConvert.ToString(password)).Replace(@"#SERIAL_NO#", Newtonsoft.Json.JsonConvert.ToString(serial));
+            var request_body = JSON_BASE.Replace(@"#ID#", JsonConvert.ToString(id)).Replace(@"#PASSWORD#", JsonConvert.ToString(password)).Replace(@"#SERIAL_NO#", JsonConvert.ToString(serial));
 
             // 送信 & Retry
             var send_complete = false;
